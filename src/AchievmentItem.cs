@@ -1,0 +1,11 @@
+using UnityEngine;
+
+/// <summary>
+/// Inspector references for one achievement row.
+/// </summary>
+public class AchievmentItem : MonoBehaviour
+{
+	public UISprite icon;
+	public UILabel title;
+	public UILabel description;
+}
