@@ -200,9 +200,9 @@ public class StoryHandler : MonoBehaviour {
         {
             storyState.scenarioStates[currentScenarioIndex + 1].unlocked = true;
         }
-        // Relies on the finish achievements following finishFirstScenario in order, one per
+        // Relies on the finish achievements following scenario01Done in order, one per
         // scenario.
-        achievmentHandler.MarkAchievmentAsDeserved((AchievmentList.Kind)(AchievmentList.Kind.finishFirstScenario + currentScenarioIndex));
+        achievmentHandler.MarkAchievmentAsDeserved((AchievmentList.Kind)(AchievmentList.Kind.scenario01Done + currentScenarioIndex));
     }
 
     public void GoBackToMainmenu()
