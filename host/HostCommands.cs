@@ -293,13 +293,12 @@ public class HostCommands
 		{
 			text.Append("  components: ").Append(string.Join(", ", components)).Append('\n');
 		}
-		AppendVisuals(go, go, text);
+		AppendVisuals(go, ".", text);
 		return text.ToString();
 	}
 
-	static void AppendVisuals(GameObject top, GameObject go, StringBuilder text)
+	static void AppendVisuals(GameObject go, string where, StringBuilder text)
 	{
-		string where = go == top ? "." : PathOf(go).Substring(PathOf(top).Length + 1);
 		string state = go.activeInHierarchy ? string.Empty : " (hidden)";
 		UILabel label = go.GetComponent<UILabel>();
 		if(label != null)
@@ -323,7 +322,8 @@ public class HostCommands
 		}
 		for(int i = 0; i < go.transform.childCount; i++)
 		{
-			AppendVisuals(top, go.transform.GetChild(i).gameObject, text);
+			GameObject child = go.transform.GetChild(i).gameObject;
+			AppendVisuals(child, where == "." ? child.name : where + "/" + child.name, text);
 		}
 	}
 

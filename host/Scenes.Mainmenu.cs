@@ -27,7 +27,6 @@ public static partial class Scenes
 		Button(playPanel, "Story (Button)", "TID_menu_story", menu, "OnStoryButtonClick");
 		GameObject levelselectionButton = Button(playPanel, "Levelselection (Button)", "TID_menu_levelselection");
 		Button(playPanel, "Endless (Button)", "TID_menu_endless", menu, "OnEndlessModeButtonClick");
-		handler.playTabmenu = Tabs(menu, "Play (Tabmenu)", null, null, play, playPanel);
 		handler.mainmenuGroup = Group(menu, "Mainmenu (Group)", false, play, more);
 		handler.exitHelpGroup = Group(menu, "ExitHelp (Group)", false, close, tutorialButton);
 
@@ -38,9 +37,10 @@ public static partial class Scenes
 		{
 			GameObject itemObject = Obj(levelselection, "Scenario" + (i + 1) + " (Item)");
 			GameObject scenarioButton = Button(itemObject, "Scenario" + (i + 1) + " (Button)", "TID_scenario" + (i + 1), menu, "OnScenario" + (i + 1) + "ButtonClick");
+			GameObject state = Obj(scenarioButton, "State");
 			LevelselectionButton lockState = scenarioButton.AddComponent<LevelselectionButton>();
-			lockState.unlockedObject = Sprite(scenarioButton, "Unlocked (Sprite)", "scenario" + (i + 1)).gameObject;
-			lockState.lockedObject = Sprite(scenarioButton, "Locked (Sprite)", "scenario_locked").gameObject;
+			lockState.unlockedObject = Sprite(state, "Unlocked (Sprite)", "scenario" + (i + 1)).gameObject;
+			lockState.lockedObject = Sprite(state, "Locked (Sprite)", "scenario_locked").gameObject;
 			LevelselectionSouvenir[] souvenirs = new LevelselectionSouvenir[3];
 			for(int j = 0; j < 3; j++)
 			{
@@ -61,20 +61,24 @@ public static partial class Scenes
 		handler.levelselectionHandler = levelselectionHandler;
 		HUD_Tabmenu levelselectionTabs = Tabs(menu, "Levelselection (Tabmenu)", menu, "OnLevelselectionButtonClick", levelselectionButton, levelselection);
 		Closer(Button(levelselection, "LevelselectionBack (Button)", "TID_menu_back"), levelselectionButton, levelselectionTabs, menu, "OnLevelselectionBackButtonClick");
+		// after the level selection's tab menu: tab menus start in creation order and the play tab hides its opener
+		handler.playTabmenu = Tabs(menu, "Play (Tabmenu)", null, null, play, playPanel);
 
-		// tutorial: five pages with previous and next
+		// tutorial: five pages with previous and next (a closed panel keeps the page states the menu
+		// sets before the panel opens, see UIButtonTween)
 		GameObject tutorial = Obj(anchor, "Tutorial (Panel)");
+		GameObject pages = Obj(tutorial, "Pages");
 		Tutorialmenu tutorialmenu = tutorial.AddComponent<Tutorialmenu>();
 		tutorialmenu.mainmenuHandler = handler;
 		tutorialmenu.screens = new GameObject[5];
 		string[] tutorialPages = { "TID_tutorial_drive", "TID_tutorial_push", "TID_tutorial_jump", "TID_tutorial_stunts", "TID_tutorial_fuel" };
 		for(int i = 0; i < 5; i++)
 		{
-			tutorialmenu.screens[i] = Sprite(tutorial, "Page" + (i + 1), "tutorial" + (i + 1)).gameObject;
+			tutorialmenu.screens[i] = Sprite(pages, "Page" + (i + 1), "tutorial" + (i + 1)).gameObject;
 			Label(tutorialmenu.screens[i], "Text (Label)", tutorialPages[i]);
 		}
-		tutorialmenu.prevScreenButton = Button(tutorial, "Prev (Button)", "<", tutorial, "OnPrevScreenButtonClick");
-		tutorialmenu.nextScreenButton = Button(tutorial, "Next (Button)", ">", tutorial, "OnNextScreenButtonClick");
+		tutorialmenu.prevScreenButton = Button(pages, "Prev (Button)", "<", tutorial, "OnPrevScreenButtonClick");
+		tutorialmenu.nextScreenButton = Button(pages, "Next (Button)", ">", tutorial, "OnNextScreenButtonClick");
 		handler.tutorialmenu = tutorialmenu;
 		handler.tutorialTabmenu = Tabs(menu, "Tutorial (Tabmenu)", menu, "OnTutorialButtonClick", tutorialButton, tutorial);
 		Closer(Button(tutorial, "TutorialBack (Button)", "TID_menu_back"), tutorialButton, handler.tutorialTabmenu, menu, "OnTutorialBackButtonClick");

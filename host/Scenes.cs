@@ -120,8 +120,9 @@ public static partial class Scenes
 
 	/// <summary>
 	/// A tab menu on its own object (tween callbacks go to every tab menu of an object): each opener
-	/// button tweens its panel, the panels start closed; a click on an opener also sends
-	/// functionName to the receiver after the tab menu has handled it.
+	/// button tweens its panel, the panels start closed and close to inactive. With a function name a
+	/// click on an opener also sends it to the receiver, before the tab menu handles the click (the
+	/// tab menu adds its own click message in Start).
 	/// </summary>
 	static HUD_Tabmenu Tabs(GameObject parent, string name, GameObject receiver, string functionName, params GameObject[] openersAndPanels)
 	{
@@ -134,13 +135,16 @@ public static partial class Scenes
 			tweener.enabled = false;
 			UIButtonTween tween = openers[i].AddComponent<UIButtonTween>();
 			tween.tweenTarget = openersAndPanels[2 * i + 1];
+			tween.disableWhenFinished = AnimationOrTween.DisableCondition.DisableAfterReverse;
 			tween.enabled = false;
+			if(functionName != null)
+			{
+				Message(openers[i], receiver, functionName);
+			}
 		}
 		HUD_Tabmenu menu = Obj(parent, name).AddComponent<HUD_Tabmenu>();
 		menu.buttons = openers;
 		menu.disableTweenTargetsOnStart = true;
-		menu.eventReceiver = receiver;
-		menu.callOnNewSelection = functionName;
 		return menu;
 	}
 

@@ -774,6 +774,7 @@ public class CharacterController : MonoBehaviour {
     // Use this for initialization
     private void Start()
     {
+		SaveBagInformations();
 		SearchTrafficJamHandler();
 		SearchAchievmentHandler();
 
@@ -971,6 +972,7 @@ public class CharacterController : MonoBehaviour {
 		yippeeDelayTimer = 0.0f;
 
 		SearchTrafficJamHandler();
+		ResetBags();
 
         hadTerrainCollision = false;
 

@@ -51,7 +51,6 @@ namespace UnityEngine
 		public readonly string name;
 		public readonly AnimationClip clip;
 		public float time;
-		public float speed = 1f;
 		/// <summary>True while the state plays.</summary>
 		public bool enabled;
 
@@ -60,11 +59,6 @@ namespace UnityEngine
 			this.owner = owner;
 			this.clip = clip;
 			this.name = name;
-		}
-
-		public float length
-		{
-			get { return clip.length; }
 		}
 
 		public float normalizedTime
@@ -223,7 +217,7 @@ namespace UnityEngine
 				}
 				AnimationClip c = s.clip;
 				float from = s.time;
-				s.time += dt * s.speed;
+				s.time += dt;
 				if (s.time < c.length)
 				{
 					c.EventsBetween(from, s.time, false, names);

@@ -55,7 +55,6 @@ namespace UnityEngine
 	{
 		/// <summary>Animator.StringToHash of the state's full name; 0 for no state.</summary>
 		public int nameHash;
-		public float normalizedTime;
 	}
 
 	public class Animator : Behaviour
@@ -75,8 +74,6 @@ namespace UnityEngine
 		private AnimatorControllerState next;
 		[System.NonSerialized]
 		private float nextTime;
-		[System.NonSerialized]
-		private float transitionTime;
 		[System.NonSerialized]
 		private float transitionDuration;
 
@@ -128,23 +125,22 @@ namespace UnityEngine
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
 		{
 			Touch();
-			return Info(current, currentTime);
+			return Info(current);
 		}
 
 		/// <summary>The target while a transition runs; otherwise nameHash is 0.</summary>
 		public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex)
 		{
 			Touch();
-			return Info(next, nextTime);
+			return Info(next);
 		}
 
-		private static AnimatorStateInfo Info(AnimatorControllerState state, float time)
+		private static AnimatorStateInfo Info(AnimatorControllerState state)
 		{
 			AnimatorStateInfo info = new AnimatorStateInfo();
 			if (state != null)
 			{
 				info.nameHash = StringToHash(state.name);
-				info.normalizedTime = state.length > 0f ? time / state.length : 0f;
 			}
 			return info;
 		}
@@ -192,8 +188,7 @@ namespace UnityEngine
 			if (next != null)
 			{
 				nextTime += dt;
-				transitionTime += dt;
-				if (transitionTime >= transitionDuration)
+				if (nextTime >= transitionDuration)
 				{
 					current = next;
 					currentTime = nextTime;
@@ -248,7 +243,6 @@ namespace UnityEngine
 			}
 			next = target;
 			nextTime = 0f;
-			transitionTime = 0f;
 			transitionDuration = t.duration;
 			if (t.duration <= 0f)
 			{

@@ -101,11 +101,10 @@ namespace UnityEngine
 	public class ParticleSystem : Component
 	{
 		public bool enableEmission = true;
-		public bool isPlaying { get; private set; }
 
+		/// <summary>Headless there is nothing to emit.</summary>
 		public void Play(bool withChildren = true)
 		{
-			isPlaying = true;
 		}
 	}
 
