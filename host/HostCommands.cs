@@ -238,15 +238,15 @@ public class HostCommands
 	}
 
 	/// <summary>
-	/// An object of the loaded scenes by path ("UI Root (2D)/Camera") or by name, inactive ones
-	/// included; active ones are preferred when several have that name.
+	/// An object of the loaded scenes by name or by path ("Grid/0 - timeInAir", the end of the path from
+	/// the root is enough), inactive ones included; active ones are preferred when several match.
 	/// </summary>
 	public static GameObject Find(string nameOrPath)
 	{
 		GameObject found = null;
 		foreach(GameObject go in Engine.GameObjects())
 		{
-			if(go.name == nameOrPath || (nameOrPath.Contains("/") && PathOf(go) == nameOrPath))
+			if(go.name == nameOrPath || (nameOrPath.Contains("/") && ("/" + PathOf(go)).EndsWith("/" + nameOrPath)))
 			{
 				if(go.activeInHierarchy)
 				{

@@ -170,7 +170,9 @@ public static partial class Scenes
 			Message(item, null, "OnButtonClick");
 		});
 		HUD_Tabmenu languageTabs = Tabs(menu, "Language (Tabmenu)", menu, "OnLanguageButtonClick", language, languagePanel);
-		handler.languagemenuTabCloser = Closer(Button(languagePanel, "LanguageBack (Button)", "TID_menu_back"), language, languageTabs, menu, "OnLanguageBackButtonClick");
+		// OnLanguageItemClick closes the tab through this closer, so only the back button itself reports back
+		GameObject languageBack = Button(languagePanel, "LanguageBack (Button)", "TID_menu_back", menu, "OnLanguageBackButtonClick");
+		handler.languagemenuTabCloser = Closer(languageBack, language, languageTabs, null, null);
 
 		GameObject resetPanel = Obj(anchor, "ResetProfile (Panel)");
 		Label(resetPanel, "Question (Label)", "TID_menu_resetProfileQuestion");

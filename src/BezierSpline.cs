@@ -100,7 +100,7 @@ public class BezierSpline : BaseSpline
 		float sampleLength = arcLengths[j] - arcLengths[j - 1];
 		float fraction = sampleLength > 0 ? Mathf.Clamp01((distance - arcLengths[j - 1]) / sampleLength) : 0;
 		float u = (j - 1 + fraction) / SAMPLES_PER_SEGMENT;
-		int segment = Mathf.Min((int)u, m_points.Count - 2);
+		int segment = (int)Mathf.Min(u, m_points.Count - 2);
 		return GetSegmentPosition(segment, u - segment);
 	}
 	

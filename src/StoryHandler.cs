@@ -227,9 +227,7 @@ public class StoryHandler : MonoBehaviour {
                 currentScenarioIndex = GetScenarioIndexByStoryModeKind(storyModeKind);
                 newStoryHasBegun = false;
                 isStartingANewStory = false;
-                // Assigning this local parameter does not change currentOperation, so a later
-                // fade-done callback repeats the last operation.
-                operationProcess = OperationProcess.none;
+                currentOperation = OperationProcess.none;
                 StartLoadingScenario();
                 break;
                                 
@@ -238,7 +236,7 @@ public class StoryHandler : MonoBehaviour {
                 Time.timeScale = 1;
                 currentScenarioIndex++;
                 highscoreHandler.GoToNextScenario();               
-                operationProcess = OperationProcess.none;
+                currentOperation = OperationProcess.none;
                 // Moving past scenario 3 loads the endscreen instead of another scenario.
                 if (currentScenarioIndex >= 4)
                 {
@@ -254,14 +252,14 @@ public class StoryHandler : MonoBehaviour {
                 savegameHandler.SaveSavegame();
                 Time.timeScale = 1;
                 highscoreHandler.RetryScenario();                              
-                operationProcess = OperationProcess.none;
+                currentOperation = OperationProcess.none;
                 StartLoadingScenario();
                 break;
 
             case OperationProcess.backToMainmenu:
                 savegameHandler.SaveSavegame();
                 Time.timeScale = 1;
-                operationProcess = OperationProcess.none;
+                currentOperation = OperationProcess.none;
                 // The scene load happens after this frame, so the fade-in is started on the
                 // current fader.
                 Application.LoadLevel("Mainmenu");

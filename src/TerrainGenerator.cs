@@ -234,7 +234,7 @@ public class TerrainGenerator : MonoBehaviour
 	/// </summary>
 	private List<Surfacepoint> GetSurfacepoints(float startX, float width)
 	{
-		int steps = Mathf.Max(1, Mathf.RoundToInt(width / pointDistance));
+		int steps = Mathf.RoundToInt(Mathf.Max(1, width / pointDistance));
 		float step = width / steps;
 		List<Surfacepoint> points = new List<Surfacepoint>(steps + 2);
 		for (int k = 0; k <= steps + 1; k++) {

@@ -1,6 +1,6 @@
 // Plain stand-in of the sign-in and leaderboard service (outside code): sign-in always succeeds for
 // LocalPlayerName; reported scores are kept in memory, the best per player and leaderboard, and
-// answered best first. Callbacks are called at once.
+// answered best first. Callbacks are called at once. Engine.Reset() forgets everything.
 using System;
 using System.Collections.Generic;
 
@@ -17,6 +17,16 @@ public static class GameCenterService
 	static readonly Dictionary<string, Dictionary<string, long>> boards = new Dictionary<string, Dictionary<string, long>>();
 
 	public static bool IsAuthenticated { get; private set; }
+
+	static GameCenterService()
+	{
+		UnityEngine.Engine.Resetting += () =>
+		{
+			boards.Clear();
+			IsAuthenticated = false;
+			LocalPlayerName = "Player";
+		};
+	}
 
 	public static void Authenticate(Action<bool> callback)
 	{

@@ -1,8 +1,9 @@
 // Replacement of the UI toolkit's click-to-tween component (outside code): Play(forward) plays the
 // UITweeners of tweenTarget (and of its children with includeChildren) forward, or in reverse when
-// playDirection is Reverse; a forward play first activates an inactive target, and disableWhenFinished
-// deactivates the target once all those tweeners end in the named direction. A click (the engine
-// message "OnClick") plays it forward while the component is enabled.
+// playDirection is Reverse; a forward play first activates an inactive target (as the toolkit does on
+// this engine version: the target, then its children the same way only when none of them is active), and
+// disableWhenFinished deactivates the target alone once all those tweeners end in the named direction.
+// A click (the engine message "OnClick") plays it forward while the component is enabled.
 using UnityEngine;
 using AnimationOrTween;
 
@@ -33,7 +34,7 @@ public class UIButtonTween : MonoBehaviour
 
 		if(forward && !tweenTarget.activeSelf)
 		{
-			tweenTarget.SetActiveRecursively(true);
+			Activate(tweenTarget);
 		}
 
 		playing = includeChildren ? tweenTarget.GetComponentsInChildren<UITweener>() : tweenTarget.GetComponents<UITweener>();
@@ -58,7 +59,27 @@ public class UIButtonTween : MonoBehaviour
 
 		if(disableWhenFinished == (playedForward ? DisableCondition.DisableAfterForward : DisableCondition.DisableAfterReverse))
 		{
-			tweenTarget.SetActiveRecursively(false);
+			tweenTarget.SetActive(false);
+		}
+	}
+
+	static void Activate(GameObject go)
+	{
+		go.SetActive(true);
+
+		Transform t = go.transform;
+
+		for(int i = 0; i < t.childCount; i++)
+		{
+			if(t.GetChild(i).gameObject.activeSelf)
+			{
+				return;
+			}
+		}
+
+		for(int i = 0; i < t.childCount; i++)
+		{
+			Activate(t.GetChild(i).gameObject);
 		}
 	}
 }

@@ -12,6 +12,11 @@ namespace PreviewLabs
 	{
 		static Dictionary<string, object> values;
 
+		static PlayerPrefs()
+		{
+			UnityEngine.Engine.Resetting += Reload;
+		}
+
 		static string FilePath
 		{
 			get
@@ -35,6 +40,7 @@ namespace PreviewLabs
 
 		/// <summary>
 		/// Forgets the keys in memory; the next call reads the file again (a new run, or a changed data folder).
+		/// Engine.Reset() calls it too.
 		/// </summary>
 		public static void Reload()
 		{

@@ -4,38 +4,12 @@ namespace UnityEngine
 {
 	public class Camera : Behaviour
 	{
+		private const float NearClipPlane = 0.3f;
+
 		private bool m_orthographic;
 		private float m_orthographicSize = 5f;
 		private float m_fieldOfView = 60f;
-		private float m_nearClipPlane = 0.3f;
-		private float m_farClipPlane = 1000f;
-		private float m_depth;
 		private Color m_backgroundColor = new Color(0.19f, 0.3f, 0.47f, 0f);
-
-		/// <summary>The first enabled camera tagged "MainCamera", else the first enabled camera.</summary>
-		public static Camera main
-		{
-			get
-			{
-				Camera first = null;
-				foreach (Camera c in Engine.LiveComponents<Camera>())
-				{
-					if (!c.enabled)
-					{
-						continue;
-					}
-					if (c.gameObject.tag == "MainCamera")
-					{
-						return c;
-					}
-					if (first == null)
-					{
-						first = c;
-					}
-				}
-				return first;
-			}
-		}
 
 		public bool orthographic
 		{
@@ -57,41 +31,13 @@ namespace UnityEngine
 			set { m_fieldOfView = value; }
 		}
 
-		public float nearClipPlane
-		{
-			get { return m_nearClipPlane; }
-			set { m_nearClipPlane = value; }
-		}
-
-		public float farClipPlane
-		{
-			get { return m_farClipPlane; }
-			set { m_farClipPlane = value; }
-		}
-
-		public float depth
-		{
-			get { return m_depth; }
-			set { m_depth = value; }
-		}
-
 		public Color backgroundColor
 		{
 			get { return m_backgroundColor; }
 			set { m_backgroundColor = value; }
 		}
 
-		public int pixelWidth
-		{
-			get { return Screen.width; }
-		}
-
-		public int pixelHeight
-		{
-			get { return Screen.height; }
-		}
-
-		public float aspect
+		private float aspect
 		{
 			get { return Screen.height > 0 ? (float)Screen.width / Screen.height : 1f; }
 		}
@@ -120,7 +66,7 @@ namespace UnityEngine
 		/// <summary>From the near plane, through the screen point.</summary>
 		public Ray ScreenPointToRay(Vector3 position)
 		{
-			Vector3 origin = ScreenToWorldPoint(new Vector3(position.x, position.y, m_nearClipPlane));
+			Vector3 origin = ScreenToWorldPoint(new Vector3(position.x, position.y, NearClipPlane));
 			Vector3 dir = m_orthographic ? transform.rotation * Vector3.forward : origin - transform.position;
 			return new Ray(origin, dir);
 		}

@@ -17,15 +17,15 @@ namespace UnityEngine
 		}
 
 		/// <summary>A number in [0,1], both ends included.</summary>
-		public static float value
+		private static float Value()
 		{
-			get { return rng.Next(0, 1 << 24) / (float)((1 << 24) - 1); }
+			return rng.Next(0, 1 << 24) / (float)((1 << 24) - 1);
 		}
 
 		/// <summary>A number in [min,max], both ends included.</summary>
 		public static float Range(float min, float max)
 		{
-			return min + (max - min) * value;
+			return min + (max - min) * Value();
 		}
 
 		/// <summary>A number in [min,max), max excluded; min when max is not above min.</summary>

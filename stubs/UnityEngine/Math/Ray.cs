@@ -15,13 +15,11 @@ namespace UnityEngine
 		public Vector3 origin
 		{
 			get { return m_origin; }
-			set { m_origin = value; }
 		}
 
 		public Vector3 direction
 		{
 			get { return m_direction; }
-			set { m_direction = value.normalized; }
 		}
 
 		public Vector3 GetPoint(float distance)

@@ -22,14 +22,8 @@ namespace UnityEngine
 			set { m_isTrigger = value; }
 		}
 
-		/// <summary>The material is shared: material and sharedMaterial are the same here.</summary>
+		/// <summary>A plain holder: contacts have no friction.</summary>
 		public PhysicMaterial material
-		{
-			get { return m_material; }
-			set { m_material = value; }
-		}
-
-		public PhysicMaterial sharedMaterial
 		{
 			get { return m_material; }
 			set { m_material = value; }
@@ -362,7 +356,7 @@ namespace UnityEngine
 
 		private int Bin(float v)
 		{
-			return Mathf.Clamp((int)((v - binMin) / binSize), 0, BinCount - 1);
+			return Math.Clamp((int)((v - binMin) / binSize), 0, BinCount - 1);
 		}
 
 		private static bool SameMatrix(Matrix4x4 a, Matrix4x4 b)

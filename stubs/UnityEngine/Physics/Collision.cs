@@ -5,14 +5,10 @@ namespace UnityEngine
 	{
 		internal Vector3 m_point;
 		internal Vector3 m_normal;
-		internal Collider m_thisCollider;
-		internal Collider m_otherCollider;
 
 		public Vector3 point { get { return m_point; } }
 		/// <summary>Points from the other collider towards the receiver of the message.</summary>
 		public Vector3 normal { get { return m_normal; } }
-		public Collider thisCollider { get { return m_thisCollider; } }
-		public Collider otherCollider { get { return m_otherCollider; } }
 	}
 
 	/// <summary>Handed to OnCollisionEnter/Stay/Exit; describes the other side.</summary>
@@ -23,7 +19,6 @@ namespace UnityEngine
 		internal ContactPoint[] m_contacts;
 
 		public Collider collider { get { return m_collider; } }
-		public Rigidbody rigidbody { get { return m_collider.attachedRigidbody; } }
 		public GameObject gameObject { get { return m_collider.gameObject; } }
 		public Transform transform { get { return m_collider.transform; } }
 		/// <summary>Velocity of the other side minus that of the receiver, taken before the contact.</summary>
@@ -38,26 +33,9 @@ namespace UnityEngine
 		internal float m_distance;
 		internal Collider m_collider;
 
-		public Vector3 point
-		{
-			get { return m_point; }
-			set { m_point = value; }
-		}
-
-		public Vector3 normal
-		{
-			get { return m_normal; }
-			set { m_normal = value; }
-		}
-
-		public float distance
-		{
-			get { return m_distance; }
-			set { m_distance = value; }
-		}
-
+		public Vector3 point { get { return m_point; } }
+		public Vector3 normal { get { return m_normal; } }
+		public float distance { get { return m_distance; } }
 		public Collider collider { get { return m_collider; } }
-		public Rigidbody rigidbody { get { return m_collider != null ? m_collider.attachedRigidbody : null; } }
-		public Transform transform { get { return m_collider != null ? m_collider.transform : null; } }
 	}
 }

@@ -10,13 +10,13 @@ namespace UnityEngine
 	/// (not kinematic, not frozen on all position axes) gets gravity, its added forces and drag, then
 	/// moves in small substeps; its non-trigger sphere colliders are pushed out of the fixed colliders
 	/// (non-trigger colliders without a dynamic body: meshes, boxes, spheres), losing the velocity into
-	/// the surface. OnCollisionEnter/Stay/Exit go to both sides. Trigger pairs (one side a trigger,
+	/// the surface (no friction, no bounce). OnCollisionEnter/Stay/Exit go to both sides. Trigger pairs (one side a trigger,
 	/// at least one side on a rigidbody, not both on the same one) get OnTriggerEnter/OnTriggerExit
 	/// on both sides. A side that is gone or disabled gets no Exit.
 	/// </summary>
 	public static class Physics
 	{
-		public const int DefaultRaycastLayers = ~(1 << 2);
+		private const int DefaultRaycastLayers = ~(1 << 2);
 
 		/// <summary>Contacts closer than this count as touching (for Stay), without a push.</summary>
 		private const float Skin = 0.05f;
@@ -168,7 +168,7 @@ namespace UnityEngine
 			{
 				v += m_gravity * dt;
 			}
-			v += body.pendingForce * (dt / body.mass);
+			v += body.pendingForce * dt;
 			body.pendingForce = Vector3.zero;
 			v *= Math.Max(0f, 1f - body.drag * dt);
 			v = body.Constrain(v);
@@ -191,7 +191,7 @@ namespace UnityEngine
 				rmin = Math.Min(rmin, r);
 			}
 			// Substeps short enough that a sphere cannot pass a surface between two checks.
-			int n = Mathf.Clamp(Mathf.CeilToInt(v.magnitude * dt / Math.Max(0.5f * rmin, 1e-3f)), 1, MaxSubsteps);
+			int n = Math.Clamp(Mathf.CeilToInt(v.magnitude * dt / Math.Max(0.5f * rmin, 1e-3f)), 1, MaxSubsteps);
 			float h = dt / n;
 			for (int step = 0; step < n; step++)
 			{
@@ -239,15 +239,7 @@ namespace UnityEngine
 					float vn = Vector3.Dot(v, deepest.normal);
 					if (vn < 0f)
 					{
-						v -= deepest.normal * vn;
-						float mu = (Friction(deepest.sphere) + Friction(deepest.other)) * 0.5f;
-						float sp = v.magnitude;
-						if (mu > 0f && sp > 0f)
-						{
-							float drop = -vn * mu;
-							v = sp > drop ? v * (1f - drop / sp) : Vector3.zero;
-						}
-						v = body.Constrain(v);
+						v = body.Constrain(v - deepest.normal * vn);
 					}
 				}
 			}
@@ -272,12 +264,6 @@ namespace UnityEngine
 					current[key] = new ContactInfo { body = body, sphere = s, other = fixedCols[i], point = p, normal = nrm, relativeVelocity = -v };
 				}
 			}
-		}
-
-		private static float Friction(Collider c)
-		{
-			PhysicMaterial m = c.sharedMaterial;
-			return m != null ? m.dynamicFriction : 0f;
 		}
 
 		/// <summary>Keeps the body at the pose it had, relative to the connected body (or the world), when the joint was first stepped.</summary>
@@ -313,11 +299,11 @@ namespace UnityEngine
 			Collision toBody = new Collision();
 			toBody.m_collider = info.other;
 			toBody.m_relativeVelocity = info.relativeVelocity;
-			toBody.m_contacts = new ContactPoint[] { new ContactPoint { m_point = info.point, m_normal = info.normal, m_thisCollider = info.sphere, m_otherCollider = info.other } };
+			toBody.m_contacts = new ContactPoint[] { new ContactPoint { m_point = info.point, m_normal = info.normal } };
 			Collision toOther = new Collision();
 			toOther.m_collider = info.sphere;
 			toOther.m_relativeVelocity = -info.relativeVelocity;
-			toOther.m_contacts = new ContactPoint[] { new ContactPoint { m_point = info.point, m_normal = -info.normal, m_thisCollider = info.other, m_otherCollider = info.sphere } };
+			toOther.m_contacts = new ContactPoint[] { new ContactPoint { m_point = info.point, m_normal = -info.normal } };
 			Send(info.sphere, message, toBody);
 			Send(info.other, message, toOther);
 		}

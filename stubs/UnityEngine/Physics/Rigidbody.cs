@@ -25,14 +25,13 @@ namespace UnityEngine
 
 	/// <summary>
 	/// Linear motion only (no rotation is simulated). Velocity changes by gravity, the forces added
-	/// since the last step (AddForce: force * dt / mass) and drag (v *= 1 - drag * dt).
+	/// since the last step (AddForce: force * dt, the mass being 1) and drag (v *= 1 - drag * dt).
 	/// A kinematic or fully position-frozen body does not move and acts as a fixed obstacle.
 	/// </summary>
 	public class Rigidbody : Component
 	{
 		private Vector3 m_velocity;
 		private float m_drag;
-		private float m_mass = 1f;
 		private bool m_useGravity = true;
 		private bool m_isKinematic;
 		private RigidbodyConstraints m_constraints;
@@ -51,12 +50,6 @@ namespace UnityEngine
 		{
 			get { return m_drag; }
 			set { m_drag = value; }
-		}
-
-		public float mass
-		{
-			get { return m_mass; }
-			set { m_mass = value; }
 		}
 
 		public bool useGravity
