@@ -13,7 +13,7 @@ public class HostCommands
 		"  click <object name or path>   the UI toolkit's click on that object\n" +
 		"  touch down <x> <y>            put a finger (and the mouse button) down at a screen point\n" +
 		"  touch up                      lift it\n" +
-		"  swipe <x1> <y1> <x2> <y2>     a quick swipe from one screen point to another\n" +
+		"  swipe <x1> <y1> <x2> <y2>     a quick swipe (0.13 s) from one screen point to another\n" +
 		"  key <KeyCode>                 press and release a key (e.g. P, Escape)\n" +
 		"  run <seconds>                 run the game for that long\n" +
 		"  show <object name or path>    active state, position, texts and sprites under it\n" +
@@ -42,10 +42,11 @@ public class HostCommands
 
 	/// <summary>
 	/// Resets the engine stand-in and the game's statics, sets the platform, device model and data
-	/// folder (persistentDataPath, where the savegame lives), registers the scenes and loads "Mainmenu".
+	/// folder (persistentDataPath, where the savegame lives) and the debug mode (HillrideDebugMode),
+	/// registers the scenes and loads "Mainmenu".
 	/// </summary>
 	public static HostCommands Start(string dataPath, RuntimePlatform platform = RuntimePlatform.WindowsPlayer,
-		string deviceModel = "PC", SystemLanguage language = SystemLanguage.English, float frameStep = 1.0f / 30.0f)
+		string deviceModel = "PC", SystemLanguage language = SystemLanguage.English, bool debug = false, float frameStep = 1.0f / 30.0f)
 	{
 		Engine.Reset();
 		Scenes.ForgetAssets();
@@ -54,7 +55,7 @@ public class HostCommands
 		Engine.Language = language;
 		Engine.PersistentDataPath = dataPath;
 		PreviewLabs.PlayerPrefs.Reload();
-		HillrideDebugMode.isDebug = false;
+		HillrideDebugMode.isDebug = debug;
 		NGUITools.soundVolume = 1.0f;
 		Scenes.Register();
 		Engine.LoadScene("Mainmenu");
@@ -207,16 +208,16 @@ public class HostCommands
 	}
 
 	/// <summary>
-	/// Finger down at from, four frames of movement to to, lifted there: fast enough to count as a
+	/// Finger down at from, three frames of movement to to, lifted there: fast enough to count as a
 	/// swipe for the gestures.
 	/// </summary>
 	public void Swipe(Vector2 from, Vector2 to)
 	{
 		TouchDown(from);
-		for(int i = 1; i <= 4; i++)
+		for(int i = 1; i <= 3; i++)
 		{
 			touchPhase = TouchPhase.Moved;
-			touchPosition = Vector2.Lerp(from, to, i / 4.0f);
+			touchPosition = Vector2.Lerp(from, to, i / 3.0f);
 			Step();
 		}
 		TouchUp();
@@ -281,6 +282,11 @@ public class HostCommands
 		Vector3 position = go.transform.position;
 		text.Append(PathOf(go)).Append(go.activeInHierarchy ? " [active]" : go.activeSelf ? " [inactive parent]" : " [inactive]")
 			.Append(" at (").Append(Number(position.x)).Append(", ").Append(Number(position.y)).Append(", ").Append(Number(position.z)).Append(")\n");
+		Rigidbody body = go.GetComponent<Rigidbody>();
+		if(body != null)
+		{
+			text.Append("  velocity (").Append(Number(body.velocity.x)).Append(", ").Append(Number(body.velocity.y)).Append(", ").Append(Number(body.velocity.z)).Append(")\n");
+		}
 		List<string> components = new List<string>();
 		foreach(Component component in go.GetComponents<Component>())
 		{

@@ -10,19 +10,25 @@ static class Program
 		RuntimePlatform platform = RuntimePlatform.WindowsPlayer;
 		string device = "PC";
 		SystemLanguage language = SystemLanguage.English;
-		for(int i = 0; i + 1 < args.Length; i += 2)
+		bool debug = false;
+		for(int i = 0; i < args.Length; i++)
 		{
+			string value = i + 1 < args.Length ? args[i + 1] : null;
 			switch(args[i])
 			{
-				case "--data": data = args[i + 1]; break;
-				case "--device": device = args[i + 1]; break;
-				case "--platform": platform = (RuntimePlatform)Enum.Parse(typeof(RuntimePlatform), args[i + 1], true); break;
-				case "--language": language = (SystemLanguage)Enum.Parse(typeof(SystemLanguage), args[i + 1], true); break;
-				default: Console.Error.WriteLine("options: --platform <RuntimePlatform> --device <model> --data <folder> --language <SystemLanguage>"); return 1;
+				case "--debug": debug = true; continue;
+				case "--data" when value != null: data = value; break;
+				case "--device" when value != null: device = value; break;
+				case "--platform" when value != null: platform = (RuntimePlatform)Enum.Parse(typeof(RuntimePlatform), value, true); break;
+				case "--language" when value != null: language = (SystemLanguage)Enum.Parse(typeof(SystemLanguage), value, true); break;
+				default:
+					Console.Error.WriteLine("options: --platform <RuntimePlatform> --device <model> --data <folder> --language <SystemLanguage> --debug");
+					return 1;
 			}
+			i++;
 		}
 
-		HostCommands host = HostCommands.Start(data, platform, device, language);
+		HostCommands host = HostCommands.Start(data, platform, device, language, debug);
 		Console.WriteLine("Mainmenu loaded (" + platform + ", " + device + ", data in " + data + "). Type help for the commands.");
 		host.Step();
 		string line;

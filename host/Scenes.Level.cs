@@ -63,6 +63,9 @@ public static partial class Scenes
 
 		CharacterController controller = character.AddComponent<CharacterController>();
 		controller.storyModeDisabled = endless;
+		// damps the vertical speed while the character is held in the air after the ramp (the
+		// default 3 multiplies it by -2 each step)
+		controller.holdInAir.backwardVectorStrength = 0.1f;
 		controller.camera3D = camera3D;
 		controller.camera2D = camera2D;
 		controller.characterModel = model;
@@ -292,16 +295,16 @@ public static partial class Scenes
 	}
 
 	/// <summary>
-	/// The kicker: an 8 x 6 plane from its origin towards +x (the builder tilts it 10 degrees above
-	/// the hill), with a mesh collider for the character and the ramp ray casts.
+	/// The kicker: a 14 x 6 plane rising 1.5 towards +x to the prefab's origin level at x = 8 (the
+	/// builder tilts it 10 degrees above the hill at its origin, which may sit a little above or
+	/// below the surface), with a mesh collider for the character and the ramp ray casts.
 	/// </summary>
 	static void Ramp(GameObject prefab)
 	{
 		prefab.tag = "Ramp";
 		Mesh mesh = new Mesh();
-		mesh.vertices = new Vector3[] { new Vector3(0, 0, -3), new Vector3(0, 0, 3), new Vector3(8, 0, 3), new Vector3(8, 0, -3) };
+		mesh.vertices = new Vector3[] { new Vector3(-6, -1.5f, -3), new Vector3(-6, -1.5f, 3), new Vector3(8, 0, 3), new Vector3(8, 0, -3) };
 		mesh.triangles = new int[] { 0, 1, 2, 0, 2, 3 };
-		mesh.RecalculateBounds();
 		prefab.AddComponent<MeshFilter>().mesh = mesh;
 		prefab.AddComponent<MeshRenderer>().material = SharedMaterial("Ramp");
 		prefab.AddComponent<MeshCollider>().sharedMesh = mesh;
@@ -336,12 +339,13 @@ public static partial class Scenes
 		State(controller, "CRASH", 1.5f);
 		foreach(string stunt in stunts)
 		{
-			State(controller, stunt, 0.8f);
+			State(controller, stunt, 0.5f);
 		}
 		Transition(controller, null, "CRASH", AnimatorConditionMode.If, "TriggerCrash", 0);
 		foreach(string ground in new string[] { "IDLE", "SLOW", "FAST" })
 		{
-			Transition(controller, ground, "JUMP", AnimatorConditionMode.If, "TriggerJump", 0);
+			// at once, so the swipe's finger stops counting as a push on the ground (CheckDownForce)
+			Transition(controller, ground, "JUMP", AnimatorConditionMode.If, "TriggerJump", 0).duration = 0;
 			Transition(controller, ground, "AIR_IDLE", AnimatorConditionMode.Greater, "Height", 2.5f);
 		}
 		Transition(controller, "IDLE", "SLOW", AnimatorConditionMode.Greater, "Speed", 2.0f);

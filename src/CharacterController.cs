@@ -775,6 +775,7 @@ public class CharacterController : MonoBehaviour {
     private void Start()
     {
 		SaveBagInformations();
+		ResetBags();
 		SearchTrafficJamHandler();
 		SearchAchievmentHandler();
 

@@ -20,13 +20,17 @@ public sealed class Game : IDisposable
 	public bool AllowExceptions;
 	readonly RuntimePlatform platform;
 	readonly string device;
+	readonly SystemLanguage language;
+	readonly float frameStep;
 	int checkedLines;
 
-	public Game(RuntimePlatform platform = RuntimePlatform.WindowsPlayer, string device = "PC", string data = null)
+	public Game(RuntimePlatform platform = RuntimePlatform.WindowsPlayer, string device = "PC", SystemLanguage language = SystemLanguage.English, float frameStep = 1.0f / 30.0f)
 	{
 		this.platform = platform;
 		this.device = device;
-		Data = data ?? Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+		this.language = language;
+		this.frameStep = frameStep;
+		Data = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(Data);
 		System.Globalization.CultureInfo.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
 		Engine.Output = null;
@@ -39,7 +43,7 @@ public sealed class Game : IDisposable
 	/// </summary>
 	public void Restart()
 	{
-		Host = HostCommands.Start(Data, platform, device);
+		Host = HostCommands.Start(Data, platform, device, language, frameStep);
 		Step();
 	}
 

@@ -30,7 +30,7 @@ namespace UnityEngine
 		}
 
 		/// <summary>The Rigidbody on this object or the nearest parent that has one.</summary>
-		public Rigidbody attachedRigidbody
+		internal Rigidbody attachedRigidbody
 		{
 			get
 			{
@@ -77,7 +77,6 @@ namespace UnityEngine
 	public class SphereCollider : Collider
 	{
 		private float m_radius = 0.5f;
-		private Vector3 m_center;
 
 		public float radius
 		{
@@ -85,15 +84,9 @@ namespace UnityEngine
 			set { m_radius = value; }
 		}
 
-		public Vector3 center
-		{
-			get { return m_center; }
-			set { m_center = value; }
-		}
-
 		internal void World(Matrix4x4 m, out Vector3 c, out float r)
 		{
-			c = m.MultiplyPoint3x4(m_center);
+			c = m.MultiplyPoint3x4(Vector3.zero);
 			r = m_radius * MaxScale(m);
 		}
 

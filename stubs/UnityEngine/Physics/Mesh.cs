@@ -45,6 +45,11 @@ namespace UnityEngine
 			set { m_tangents = value != null ? (Vector4[])value.Clone() : new Vector4[0]; }
 		}
 
+		public int vertexCount
+		{
+			get { return m_vertices.Length; }
+		}
+
 		public Bounds bounds
 		{
 			get { return m_bounds; }

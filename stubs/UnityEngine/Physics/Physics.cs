@@ -10,9 +10,9 @@ namespace UnityEngine
 	/// (not kinematic, not frozen on all position axes) gets gravity, its added forces and drag, then
 	/// moves in small substeps; its non-trigger sphere colliders are pushed out of the fixed colliders
 	/// (non-trigger colliders without a dynamic body: meshes, boxes, spheres), losing the velocity into
-	/// the surface (no friction, no bounce). OnCollisionEnter/Stay/Exit go to both sides. Trigger pairs (one side a trigger,
-	/// at least one side on a rigidbody, not both on the same one) get OnTriggerEnter/OnTriggerExit
-	/// on both sides. A side that is gone or disabled gets no Exit.
+	/// the surface (no friction, no bounce). OnCollisionEnter/Stay/Exit go to both sides. Trigger pairs
+	/// (one side a trigger, at least one side on a rigidbody, not both on the same one) get
+	/// OnTriggerEnter/OnTriggerExit on both sides. A side that is gone or disabled gets no Exit.
 	/// </summary>
 	public static class Physics
 	{
@@ -20,13 +20,12 @@ namespace UnityEngine
 
 		/// <summary>Contacts closer than this count as touching (for Stay), without a push.</summary>
 		private const float Skin = 0.05f;
+		/// <summary>Depth that contacts are left at (the engine's default minimum penetration).</summary>
+		private const float RestingPenetration = 0.01f;
 		private const int MaxSubsteps = 16;
-
-		private static Vector3 m_gravity = new Vector3(0f, -9.81f, 0f);
 
 		private class ContactInfo
 		{
-			public Rigidbody body;
 			public SphereCollider sphere;
 			public Collider other;
 			public Vector3 point;
@@ -39,14 +38,12 @@ namespace UnityEngine
 
 		public static Vector3 gravity
 		{
-			get { return m_gravity; }
-			set { m_gravity = value; }
+			get { return new Vector3(0f, -9.81f, 0f); }
 		}
 
 		/// <summary>Called by Engine.Reset.</summary>
 		internal static void ResetStatics()
 		{
-			m_gravity = new Vector3(0f, -9.81f, 0f);
 			contacts.Clear();
 			triggerPairs.Clear();
 			Random.seed = 0;
@@ -166,7 +163,7 @@ namespace UnityEngine
 			Vector3 v = body.velocity;
 			if (body.useGravity)
 			{
-				v += m_gravity * dt;
+				v += gravity * dt;
 			}
 			v += body.pendingForce * dt;
 			body.pendingForce = Vector3.zero;
@@ -216,20 +213,13 @@ namespace UnityEngine
 								continue;
 							}
 							depth = d;
-							deepest = new ContactInfo { body = body, sphere = s, other = fixedCols[i], point = p, normal = nrm };
+							deepest = new ContactInfo { sphere = s, other = fixedCols[i], point = p, normal = nrm };
 						}
 					}
 					if (deepest == null)
 					{
 						break;
 					}
-					Vector3 corr = body.Constrain(deepest.normal * depth);
-					if (corr.sqrMagnitude < 1e-12f)
-					{
-						break;
-					}
-					pos += corr;
-					tr.position = pos;
 					(Rigidbody, Collider) key = (body, deepest.other);
 					if (!current.ContainsKey(key))
 					{
@@ -241,6 +231,14 @@ namespace UnityEngine
 					{
 						v = body.Constrain(v - deepest.normal * vn);
 					}
+					// Like the engine's solver, a resting sphere is left a hair inside the surface.
+					Vector3 corr = body.Constrain(deepest.normal * (depth - RestingPenetration));
+					if (depth <= RestingPenetration || corr.sqrMagnitude < 1e-12f)
+					{
+						break;
+					}
+					pos += corr;
+					tr.position = pos;
 				}
 			}
 			body.velocity = v;
@@ -261,7 +259,7 @@ namespace UnityEngine
 					{
 						continue;
 					}
-					current[key] = new ContactInfo { body = body, sphere = s, other = fixedCols[i], point = p, normal = nrm, relativeVelocity = -v };
+					current[key] = new ContactInfo { sphere = s, other = fixedCols[i], point = p, normal = nrm, relativeVelocity = -v };
 				}
 			}
 		}
