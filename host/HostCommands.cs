@@ -282,6 +282,11 @@ public class HostCommands
 		Vector3 position = go.transform.position;
 		text.Append(PathOf(go)).Append(go.activeInHierarchy ? " [active]" : go.activeSelf ? " [inactive parent]" : " [inactive]")
 			.Append(" at (").Append(Number(position.x)).Append(", ").Append(Number(position.y)).Append(", ").Append(Number(position.z)).Append(")\n");
+		Vector3 scale = go.transform.localScale;
+		if(scale != Vector3.one)
+		{
+			text.Append("  scale (").Append(Number(scale.x)).Append(", ").Append(Number(scale.y)).Append(", ").Append(Number(scale.z)).Append(")\n");
+		}
 		Rigidbody body = go.GetComponent<Rigidbody>();
 		if(body != null)
 		{

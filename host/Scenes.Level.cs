@@ -34,7 +34,11 @@ public static partial class Scenes
 		character.layer = LayerMask.NameToLayer("Character");
 		Rigidbody body = character.AddComponent<Rigidbody>();
 		body.constraints = RigidbodyConstraints.FreezeRotation | RigidbodyConstraints.FreezePositionX | RigidbodyConstraints.FreezePositionZ;
-		character.AddComponent<SphereCollider>().radius = 1.0f;
+		// the pivot rests half a radius above the ground (CharacterController.GroundToTerrain), so the
+		// sphere's centre sits half a radius above the pivot
+		SphereCollider sphere = character.AddComponent<SphereCollider>();
+		sphere.radius = 1.0f;
+		sphere.center = new Vector3(0, 0.5f, 0);
 		GameObject receiver = Obj(null, "Character (Receiver)", 5, 2, 0);
 		GameObject model = Obj(receiver, "Model");
 		GameObject meshAni = MeshObject(model, "MeshAni", SharedMaterial("Character"));
@@ -346,14 +350,14 @@ public static partial class Scenes
 		{
 			// at once, so the swipe's finger stops counting as a push on the ground (CheckDownForce)
 			Transition(controller, ground, "JUMP", AnimatorConditionMode.If, "TriggerJump", 0).duration = 0;
-			Transition(controller, ground, "AIR_IDLE", AnimatorConditionMode.Greater, "Height", 2.5f);
+			Transition(controller, ground, "AIR_IDLE", AnimatorConditionMode.Greater, "Height", 2.0f);
 		}
 		Transition(controller, "IDLE", "SLOW", AnimatorConditionMode.Greater, "Speed", 2.0f);
 		Transition(controller, "SLOW", "IDLE", AnimatorConditionMode.Less, "Speed", 1.5f);
 		Transition(controller, "SLOW", "FAST", AnimatorConditionMode.Greater, "Speed", 16.0f);
 		Transition(controller, "FAST", "SLOW", AnimatorConditionMode.Less, "Speed", 15.0f);
 		Transition(controller, "JUMP", "AIR_IDLE", AnimatorConditionMode.If, null, 0).hasExitTime = true;
-		Transition(controller, "AIR_IDLE", "SLOW", AnimatorConditionMode.Less, "Height", 1.6f);
+		Transition(controller, "AIR_IDLE", "SLOW", AnimatorConditionMode.Less, "Height", 1.0f);
 		Transition(controller, "CRASH", "SLOW", AnimatorConditionMode.If, null, 0).hasExitTime = true;
 		for(int i = 0; i < stunts.Length; i++)
 		{

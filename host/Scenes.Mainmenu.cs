@@ -129,8 +129,10 @@ public static partial class Scenes
 		HUD_Tabmenu achievmentsTabs = Tabs(menu, "Achievements (Tabmenu)", menu, "OnAchievmentsButtonClick", achievments, achievmentsPanel);
 		Closer(Button(achievmentsPanel, "AchievementsBack (Button)", "TID_menu_back"), achievments, achievmentsTabs, menu, "OnAchievmentsBackButtonClick");
 
-		GameObject leaderboardPanel = Obj(anchor, "Leaderboard (Panel)");
-		LeaderboardMenu leaderboardMenu = leaderboardPanel.AddComponent<LeaderboardMenu>();
+		// the menu sits above its panel: the leaderboard button's handler looks it up before the panel opens
+		GameObject leaderboardObject = Obj(anchor, "Leaderboard");
+		GameObject leaderboardPanel = Obj(leaderboardObject, "Leaderboard (Panel)");
+		LeaderboardMenu leaderboardMenu = leaderboardObject.AddComponent<LeaderboardMenu>();
 		leaderboardMenu.uiGrid = Add<UIGrid>(leaderboardPanel, "Grid");
 		leaderboardMenu.itemPrefab = Prefab("LeaderboardItem", item =>
 		{

@@ -99,5 +99,6 @@ public class AmbientFader : MonoBehaviour
 		// The background takes the fog colour so distant geometry merges into it.
 		camera3D.backgroundColor = c1;
         lightObject.color = c3;
+        bgTexObject.renderer.material.color = c2;
 	}
 }

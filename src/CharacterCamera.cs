@@ -1,8 +1,9 @@
 using UnityEngine;
 
 /// <summary>
-/// Follows the character from the side. Each mode has its own framing, an offset of the camera and
-/// of the point it looks at; on a mode change the framing blends over to the new one.
+/// Follows the character from the side, at the height of the ground below it. Each mode has its own
+/// framing, an offset of the camera and of the point it looks at; on a mode change the framing blends
+/// over to the new one.
 /// </summary>
 public class CharacterCamera : MonoBehaviour
 {
@@ -89,6 +90,12 @@ public class CharacterCamera : MonoBehaviour
 	private void PlaceCamera()
 	{
 		Vector3 characterPosition = characterController.transform.position;
+		// Except in the flight off the ramp, the camera keeps to the ground under the character, so a
+		// high jump leaves the screen (OutOfFieldController shows the height then).
+		if(currentMode != CameraMode.fly && characterController.terrainHandler != null)
+		{
+			characterPosition.y = characterController.terrainHandler.GetHillHeightOnPosition(characterPosition);
+		}
 		
 		transform.position = characterPosition + currentDeltaPosition;
 		transform.LookAt(characterPosition + currentDeltaLookAt);

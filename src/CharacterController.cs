@@ -1823,7 +1823,7 @@ public class CharacterController : MonoBehaviour {
 
 	private IEnumerator LandingParticleAni() {
 		
-		GameObject landingParticles = Instantiate( crashParticleSystem, transform.position, Quaternion.identity) as GameObject ;
+		GameObject landingParticles = Instantiate( landingParticleSystem, transform.position, Quaternion.identity) as GameObject ;
 		
 		if( null == landingParticles ) {
 			yield break ;
@@ -2122,6 +2122,7 @@ public class CharacterController : MonoBehaviour {
 
 		// Only the position offset is eased. The rotation offset is taken as is.
 		currentTrafficJamPos += (destTrafficJamPos - currentTrafficJamPos) * trafficJamSettings.smoothPosSpeed * Time.deltaTime;
+		currentTrafficJamRot = destTrafficJamRot;
 	}
 
 	/// <summary>

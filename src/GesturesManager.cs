@@ -63,6 +63,7 @@ public class GesturesManager : MonoBehaviour
 					SetBeginFrameData(fingerId, Time.time, Input.touches[i].position);
 					break;
 					
+				case TouchPhase.Stationary:
 				case TouchPhase.Moved:
 					SetCurrentFrameData(fingerId, Time.time, Input.touches[i].position);
 					break;

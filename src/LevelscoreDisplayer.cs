@@ -165,8 +165,8 @@ public class LevelscoreDisplayer : MonoBehaviour
 					      GoToNextSequence();
 			          break;
 			case 3  :
-			          // A bags entry is never faded in here, and currentItem does not advance past
-			          // it, so a bags entry in this part of the queue would stall this sequence.
+			          // A bags entry is never faded in here; it is passed over.
+			          if( playQueue[currentItem] == Highscore.ScoreKind.bags ) { GoToNextScoreItem(); break; }
 			          if( sequenceTimer.GetTotalTime() >= times.scoreItems && playQueue[currentItem]!= Highscore.ScoreKind.bags )
 			          {			              					  
 					      SetScoreItemActivity( true, currentItem );

@@ -7,10 +7,6 @@ public class LevelselectionButton : MonoBehaviour
 	
 	private bool isUnlocked;
 	
-	/// <summary>
-	/// Both branches show the unlocked object, so the flag is stored but does not change what is
-	/// displayed.
-	/// </summary>
 	public void SetUnlockState(bool isUnlocked)
 	{
 		this.isUnlocked = isUnlocked;
@@ -22,8 +18,8 @@ public class LevelselectionButton : MonoBehaviour
 		}
 		else
 		{
-			unlockedObject.SetActiveRecursively(true);
-			lockedObject.SetActiveRecursively(false);
+			unlockedObject.SetActiveRecursively(false);
+			lockedObject.SetActiveRecursively(true);
 		}
 	}
 }

@@ -9,6 +9,7 @@ public class PlattformResolution : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
+		this.DisplayDebug();
 	}
 	
 	private void ChangeResolution()

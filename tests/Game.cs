@@ -18,6 +18,10 @@ public sealed class Game : IDisposable
 	/// Script exceptions fail the test at the next command unless a test expects them.
 	/// </summary>
 	public bool AllowExceptions;
+	/// <summary>
+	/// The host's debug mode for the next (re)start.
+	/// </summary>
+	public bool Debug;
 	readonly RuntimePlatform platform;
 	readonly string device;
 	readonly SystemLanguage language;
@@ -43,7 +47,7 @@ public sealed class Game : IDisposable
 	/// </summary>
 	public void Restart()
 	{
-		Host = HostCommands.Start(Data, platform, device, language, frameStep);
+		Host = HostCommands.Start(Data, platform, device, language, Debug, frameStep);
 		Step();
 	}
 

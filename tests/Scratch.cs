@@ -5,25 +5,25 @@ using static Game;
 public class Scratch
 {
 	readonly ITestOutputHelper o; public Scratch(ITestOutputHelper o) { this.o = o; }
+	void P(Game g, string what) {
+		var c = Get<CharacterController>(); var t = Get<TerrainHandler>(); var an = Find("MeshAni").GetComponent<Animator>();
+		var p = c.transform.position;
+		o.WriteLine($"{what} {Time.time:0.00} pos {p} v {c.rigidbody.velocity} h {p.y - t.GetHillHeightOnPosition(p):0.00} part {t.GetCurrentGroundedTerrainPartIndex()} state {an.GetCurrentAnimatorStateInfo(0).nameHash} score {Find("Score (GUIText)").GetComponent<GUIText>().text}");
+	}
 	[Fact]
 	public void S()
 	{
-		using Game g = new Game(frameStep: 0.1f);
-		g.Click("Play (Button)"); g.Run(0.5f); g.Click("Story (Button)"); g.Run(0.5f); g.Click("TutorialBack (Button)"); g.Run(6);
-		var sw = System.Diagnostics.Stopwatch.StartNew();
-		g.Host.TouchDown(new Vector2(500,300));
-		CharacterController c = Get<CharacterController>();
-		TerrainHandler t = Get<TerrainHandler>();
-		int mark = 0;
-		for (int i = 0; i < 150; i++) {
-			g.Run(1f);
-			if (c == null) { c = Get<CharacterController>(); t = Get<TerrainHandler>(); }
-			var p = c != null ? c.transform.position : Vector3.zero;
-			o.WriteLine($"{Time.time:0.00} pos {p} part {(t!=null?t.GetCurrentGroundedTerrainPartIndex():-1)} lifes {(c!=null?c.CurrentLifeCount:-1)} fuel {(Get<FuelIndicator>()!=null?Get<FuelIndicator>().GetCurrentPercent():-1):0.00} ts {Time.timeScale}");
-			foreach (var l in g.Since(mark)) if (!l.Contains("Placing") && !l.Contains("Conflict")&& !l.Contains("sfx_Coin")&& !l.Contains("Honk")) o.WriteLine("   " + l);
-			mark = g.Log.Count;
-			if (HostCommands.Find("Continue (Button)") != null && Active("Continue (Button)")) { o.WriteLine("CONTINUE"); o.WriteLine(HostCommands.Show(Find("Scenarioscore"))); break; }
-		}
-		o.WriteLine("elapsed " + sw.ElapsedMilliseconds);
+		using Game g = new Game();
+		g.Click("Play (Button)"); g.Run(0.5f); g.Click("Endless (Button)"); g.Run(3.5f);
+		int mark = g.Log.Count;
+		g.Host.TouchDown(new Vector2(500,300)); 
+		g.RunUntil(() => g.Count("[sound] sfx_LevelStart") > 0, 5, "start");
+		var an = Find("MeshAni").GetComponent<Animator>(); int last = 0;
+		g.RunUntil(() => Get<CharacterController>().transform.position.x > 160, 30, "x"); P(g, "push");
+		g.Host.TouchUp();
+		g.Host.Swipe(new Vector2(500,100), new Vector2(500,500)); P(g, "swiped up");
+		for (int i = 0; i < 200; i++) { g.Step(); int st = an.GetCurrentAnimatorStateInfo(0).nameHash; if (st != last) { P(g, "state"); last = st; } if (i % 10 == 0) o.WriteLine("hist " + string.Join(" ", ((float[])typeof(CharacterController).GetField("heightAboveTerrainHistory", System.Reflection.BindingFlags.NonPublic|System.Reflection.BindingFlags.Instance).GetValue(Get<CharacterController>())))); }
+		foreach (var l in g.Since(mark)) o.WriteLine("   " + l);
+		o.WriteLine("360 " + Animator.StringToHash("Base Layer.360") + " ff " + Animator.StringToHash("Base Layer.FRONTFLIP") + " air " + Animator.StringToHash("Base Layer.AIR_IDLE")+ " jump " + Animator.StringToHash("Base Layer.JUMP")+ " slow " + Animator.StringToHash("Base Layer.SLOW")+ " fast " + Animator.StringToHash("Base Layer.FAST"));
 	}
 }

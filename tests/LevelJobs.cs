@@ -1,0 +1,400 @@
+// One test per level job of shared/JOBS.md (jobs 10-20, 23, 24), through the host's level scenes.
+using System.Linq;
+using UnityEngine;
+using Xunit;
+using static Game;
+
+public class LevelJobs
+{
+	/// <summary>
+	/// Play, then the given mode button; a scenario with a score skips the tutorial. Returns when
+	/// the level scene is there.
+	/// </summary>
+	internal static void Enter(Game g, string button)
+	{
+		Get<StoryState>().scenarioStates[0].score = 1;
+		g.Click("Play (Button)");
+		g.Run(0.5f);
+		g.Click(button);
+		g.RunUntil(() => HostCommands.Find("Scenario") != null, 3, "the level scene");
+	}
+
+	/// <summary>
+	/// Holds the finger down (pushing) until the condition holds.
+	/// </summary>
+	internal static void Push(Game g, System.Func<bool> until, float maxSeconds, string what)
+	{
+		g.Host.TouchDown(new Vector2(500, 300));
+		g.RunUntil(until, maxSeconds, what);
+		g.Host.TouchUp();
+	}
+
+	static float Fuel()
+	{
+		return Get<FuelIndicator>().GetCurrentPercent();
+	}
+
+	static Vector3 CameraOffset()
+	{
+		return Find("Camera (3D)").transform.position - Find("Character (Main)").transform.position;
+	}
+
+	[Fact]
+	public void Job11_LevelPlay()
+	{
+		using Game g = new Game();
+		Enter(g, "Story (Button)");
+		g.Run(0.5f);
+		Assert.True(Active("IngameFader/Fade (Mesh)"));
+		Assert.True(Active("IngameFader/Loading (Panel)"));
+		g.Run(1.5f);
+		Assert.False(Active("IngameFader/Fade (Mesh)"));
+		Assert.False(Active("PushToStart/Prompt"));
+		g.Run(3.5f);
+		Assert.True(Active("PushToStart/Prompt"));
+		Assert.Equal(1.0f, Fuel());
+		Assert.Equal(0, g.Count("[sound] sfx_LevelStart"));
+
+		Push(g, () => Find("Character (Main)").transform.position.x > 150, 20, "the main part");
+		Assert.Equal(1, g.Count("[sound] sfx_LevelStart"));
+		Assert.False(Active("PushToStart/Prompt"));
+		Assert.InRange(Fuel(), 0.5f, 0.99f);
+		Assert.Equal(-45.0f, CameraOffset().z, 0);
+		Push(g, () => Active("Levelscore/Panel"), 40, "the level score");
+		float fuelAtRamp = Fuel();
+		Assert.Equal(-70.0f, CameraOffset().z, 0);
+		Assert.Equal(LocaHandler.GetText("TID_level1"), Text("Levelscore/Panel/Title (Label)"));
+		g.Run(1.0f);
+		Assert.Equal(fuelAtRamp, Fuel());
+
+		g.RunUntil(() => Get<HighscoreHandler>().highscore.GetLevelNumber() == 2, 20, "level 2");
+		Assert.Equal(1.0f, Fuel());
+		Assert.InRange(Find("Character (Main)").transform.position.x, 0, 60);
+		Assert.False(Active("Levelscore/Panel"));
+		g.Run(1.0f);
+		Assert.True(Fuel() < 1.0f);
+		Assert.Equal(1, g.Count("[scene] StoryLevel01"));
+	}
+
+	[Fact]
+	public void Job13_StoryTerrainFromTheLevelFile()
+	{
+		using Game g = new Game();
+		Enter(g, "Story (Button)");
+		LevelHandler level = Get<LevelHandler>();
+		Assert.Equal(75.0f, level.Common.totalTime);
+		Assert.Equal(3, level.MainPart.numberOfTerrainParts);
+		Assert.Equal("Terrain", level.Common.material.name);
+		Assert.Equal(75.0f, Get<FuelIndicator>().totalTime);
+		GameObject[] parts = Enumerable.Range(1, 6).Select(i => Find("Terrain/Terrain_" + i)).ToArray();
+		Assert.Null(HostCommands.Find("Terrain/Terrain_7"));
+		Assert.All(parts, part => Assert.Equal(10, part.layer));
+		Assert.Equal(new[] { 0.0f, 60, 260, 460, 660, 760 }, parts.Select(part => part.transform.position.x));
+		TerrainHandler terrain = Get<TerrainHandler>();
+		foreach(float x in new[] { 30.0f, 333.3f, 700.0f })
+		{
+			RaycastHit hit;
+			Assert.True(Physics.Raycast(new Ray(new Vector3(x, 500, 0), new Vector3(0, -1, 0)), out hit, Mathf.Infinity, 1 << 10));
+			Assert.Equal(terrain.GetHillHeightOnPosition(new Vector3(x, 0, 0)), hit.point.y, 1);
+		}
+		Assert.Equal(0.0f, terrain.GetHillHeightOnPosition(new Vector3(30, 0, 0)));
+		Assert.Single(Global.GetChilds(Find("Souvenir (Main)")));
+		Assert.NotEmpty(Global.GetChilds(Find("Coins (Main)")));
+		Assert.Equal(2, Global.GetChilds(Find("Kanister (Main)")).Length);
+		// set onto the new ground half a radius above it
+		Assert.Equal(0.5f, Find("Character (Main)").transform.position.y - terrain.GetHillHeightOnPosition(new Vector3(5, 0, 0)), 3);
+	}
+
+	[Fact]
+	public void Job14_EndlessTerrainIsRandomWithinItsSettings()
+	{
+		using Game g = new Game();
+		Enter(g, "Endless (Button)");
+		LevelHandler level = Get<LevelHandler>();
+		int parts = level.MainPart.numberOfTerrainParts;
+		Assert.InRange(parts, 3, 5);
+		Assert.InRange(level.Common.hillStretch.x, 45, 70);
+		Assert.InRange(level.Common.hillStretch.y, 20, 35);
+		Assert.Equal(120.0f, level.Common.totalTime);
+		Assert.NotNull(HostCommands.Find("Terrain/Terrain_" + (parts + 3)));
+		Assert.Null(HostCommands.Find("Terrain/Terrain_" + (parts + 4)));
+		Assert.Null(HostCommands.Find("Souvenir (Main)"));
+		Assert.NotEmpty(Global.GetChilds(Find("TrafficJams (Main)")));
+		Assert.NotEmpty(Global.GetChilds(Find("Ramps (Main)")));
+		Assert.Equal(Global.GetChilds(Find("TrafficJams (Main)")).Length, Get<TrafficJamHandler>().TrafficJams.Length);
+	}
+
+	[Fact]
+	public void Job17_PauseContinueRestartMainmenu()
+	{
+		using Game g = new Game();
+		Enter(g, "Endless (Button)");
+		Push(g, () => Find("Character (Main)").transform.position.x > 20, 10, "driving");
+		g.Click("Pause (Button)");
+		g.Run(0.5f);
+		Assert.Equal(0.0f, Time.timeScale);
+		Assert.True(Active("Pausemenu (Panel)"));
+		Vector3 paused = Find("Character (Main)").transform.position;
+		g.Run(1.0f);
+		Assert.Equal(paused, Find("Character (Main)").transform.position);
+
+		g.Click("Continue (Button)");
+		Assert.Equal(1, g.Count("[sound] sfx_Continue"));
+		g.Run(0.8f);
+		Assert.Equal(0.0f, Time.timeScale);
+		Assert.False(Active("Pausemenu (Panel)"));
+		g.Run(0.4f);
+		Assert.Equal(1.0f, Time.timeScale);
+
+		g.Click("Pause (Button)");
+		g.Run(0.5f);
+		g.Click("Restart (Button)");
+		g.RunUntil(() => g.Count("[scene] EndlessLevel") == 2, 3, "the reload");
+		g.Run(0.5f);
+		Assert.Equal(1.0f, Time.timeScale);
+		Assert.Equal(5.0f, Find("Character (Main)").transform.position.x, 1);
+
+		g.Click("Pause (Button)");
+		g.Run(0.5f);
+		g.Click("Mainmenu (Button)");
+		g.RunUntil(() => g.Count("[scene] Mainmenu") == 2, 3, "the main menu");
+		Assert.Equal(1, g.Count("[sound] sfx_Abort"));
+		Assert.True(System.IO.File.Exists(System.IO.Path.Combine(g.Data, "PlayerPrefs.txt")));
+		g.Run(1.0f);
+		Assert.True(Active("Play (Button)"));
+	}
+
+	static GameObject[] Clouds()
+	{
+		return Engine.GameObjects().Where(go => go.name.StartsWith("Cloud") && go.name.EndsWith("(Clone)")).ToArray();
+	}
+
+	[Fact]
+	public void Job19_Ambience()
+	{
+		using Game g = new Game();
+		Enter(g, "Endless (Button)");
+		g.Run(0.5f);
+		AmbientFader ambient = Get<AmbientFader>();
+		Assert.Equal(ambient.levelFogColors[0], RenderSettings.fogColor);
+		Assert.Equal(ambient.lightColors[0], Get<Light>().color);
+		Assert.Contains("[sound] ambient_wind on Ambient (Sound)", g.Log);
+		Assert.Contains("[sound] music_level1 on Music (muted)", g.Log);
+		int clouds = Clouds().Length;
+		Assert.True(clouds > 0);
+		float yeti = Find("Yeti").transform.position.x;
+
+		Push(g, () => Find("Character (Main)").transform.position.x > 60, 15, "the yeti");
+		Assert.True(Find("Yeti").transform.position.x > yeti + 5);
+		Assert.True(Clouds().Length > clouds);
+		Push(g, () => Get<HighscoreHandler>().highscore.GetLevelNumber() == 2, 60, "level 2");
+		Assert.Equal(ambient.levelFogColors[1], RenderSettings.fogColor);
+		Assert.Equal(ambient.lightColors[1], Get<Light>().color);
+		Assert.Equal(ambient.levelFogColors[1], Get<Camera>().backgroundColor);
+		Assert.All(Clouds(), cloud => Assert.InRange(Vector3.Distance(cloud.transform.position, Find("Clouds").transform.position), 0, 250));
+		Assert.Contains("[sound] sfx_Coin on Sounds", g.Log);
+		Assert.Contains("[sound] sfx_JamBrake on Sounds", g.Log);
+	}
+
+	[Fact]
+	public void Job23_DebugOverlay()
+	{
+		using Game g = new Game();
+		Enter(g, "Endless (Button)");
+		g.Run(1.0f);
+		Assert.False(Active("DebugLabel/Panel"));
+		g.Do("key P");
+		Assert.False(Active("DebugLabel/Panel"));
+		g.Debug = true;
+		g.Restart();
+		Enter(g, "Story (Button)");
+		Push(g, () => Fuel() < 1.0f, 10, "the fuel counting");
+		Assert.True(Active("DebugLabel/Panel"));
+		Assert.Contains("FuelIndicator:\n", Text("DebugLabel/Panel/Text (Label)"));
+		Assert.Contains("CharacterController:\nCurrentTimeInAir", Text("DebugLabel/Panel/Text (Label)"));
+		g.Do("key P");
+		Assert.False(Active("DebugLabel/Panel"));
+		g.Run(0.5f);
+		Assert.False(Active("DebugLabel/Panel"));
+		g.Do("key P");
+		Assert.True(Active("DebugLabel/Panel"));
+	}
+
+	[Fact]
+	public void Job24_ResourcesByName()
+	{
+		using Game g = new Game();
+		Enter(g, "Endless (Button)");
+		ResourceManager resources = Get<ResourceManager>();
+		Assert.Equal("Snow", resources.GetMaterialByName("Snow").name);
+		Assert.Null(resources.GetMaterialByName("Lava"));
+		Assert.Equal("Level", resources.GetXMLFileDocumentByName("Level_3_2").DocumentElement.Name);
+		Assert.Equal("GlobalLevel", resources.GetXMLFileTextByName("GlobalLevel").name);
+		Assert.Null(resources.GetXMLFileDocumentByName("Level_9_9"));
+		Assert.Null(resources.GetLevelObjectsByName("Tree1"));
+	}
+
+	static string Shown(float score)
+	{
+		return Get<StoryState>().GetScoreAsDisplayed(Mathf.RoundToInt(score));
+	}
+
+	[Fact]
+	public void Job10_StoryFlowToTheEndscreen()
+	{
+		using Game g = new Game();
+		Get<StoryState>().scenarioStates[3].unlocked = true;
+		g.Click("Play (Button)");
+		g.Run(0.5f);
+		g.Click("Levelselection (Button)");
+		g.Run(0.5f);
+		g.Click("Scenario4 (Button)");
+		g.Run(0.5f);
+		Assert.True(Active("Tutorial (Panel)"));
+		g.Click("TutorialBack (Button)");
+		g.Run(0.5f);
+		Assert.True(Active("IngameFader/Fade (Mesh)"));
+		g.RunUntil(() => g.Count("[scene] StoryLevel04") == 1, 3, "scenario 4");
+		Assert.Contains("[sound] music_level4 on Music (muted)", g.Log);
+		Push(g, () => HostCommands.Find("Continue (Button)") != null && Active("Continue (Button)"), 200, "the scenario score");
+		Assert.Equal(1, g.Count("[scene] StoryLevel04"));
+		Assert.Equal(4, Get<HighscoreHandler>().highscore.GetScenarioNumber());
+		Assert.Equal(3, Get<HighscoreHandler>().highscore.GetLevelNumber());
+		Assert.False(Active("Retry (Button)"));
+		Assert.True(Get<AchievmentState>().GetItemStateByKind(AchievmentList.Kind.scenario04Done).done);
+
+		g.Click("Continue (Button)");
+		g.RunUntil(() => g.Count("[scene] StoryEndscreen") == 1, 3, "the endscreen");
+		Assert.True(Get<AchievmentState>().GetItemStateByKind(AchievmentList.Kind.playWholeStoryMode).done);
+		Assert.Equal(2, g.Count("[sound] music_mainmenu"));
+		g.Run(6.0f);
+		Assert.Equal(Shown(Get<StoryState>().GetTotalscore()), Text("Score/Value (Label)"));
+		Assert.True(Get<StoryState>().scenarioStates[3].score > 0);
+		Assert.Equal(1, g.Count("[sound] sfx_FinalJingle"));
+		Assert.Equal(1, g.Count("[sound] sfx_NewRecord"));
+		g.Click("BackToMainmenu (Button)");
+		g.RunUntil(() => g.Count("[scene] Mainmenu") == 2, 3, "the main menu");
+		Assert.Contains("scenario3-score", System.IO.File.ReadAllText(System.IO.Path.Combine(g.Data, "PlayerPrefs.txt")));
+	}
+
+	[Fact]
+	public void Job15_PickUps()
+	{
+		using Game g = new Game();
+		Enter(g, "Story (Button)");
+		GUIText score = Find("Score (GUIText)").GetComponent<GUIText>();
+		g.Host.TouchDown(new Vector2(500, 300));
+		float fuel = 1;
+		g.RunUntil(() =>
+		{
+			bool refilled = g.Count("[sound] sfx_Canister") > 0;
+			Assert.True(!refilled || Fuel() > fuel);
+			fuel = Fuel();
+			return refilled;
+		}, 40, "a fuel can");
+		Assert.Equal(1, Get<AchievmentState>().GetItemStateByKind(AchievmentList.Kind.collectEnergy).collectCount);
+		Assert.Single(Global.GetChilds(Find("Kanister (Main)")), can => !can.activeSelf);
+		int coins = g.Count("[sound] sfx_Coin");
+		Assert.True(coins > 0);
+		Assert.Equal(coins, Engine.GameObjects().Count(go => go.name.StartsWith("Coin_") && go.GetComponent<PickUpTrigger>() != null && !go.activeSelf));
+		Assert.Equal((10 * coins).ToString(), score.text);
+
+		g.RunUntil(() => g.Count("[sound] sfx_Souvenir") > 0, 80, "the souvenir");
+		g.Host.TouchUp();
+		int level = Get<HighscoreHandler>().highscore.GetLevelNumber();
+		Assert.True(Get<StoryState>().scenarioStates[0].hasSouvenir[level - 1]);
+		Assert.False(Global.GetChilds(Find("Souvenir (Main)"))[0].activeSelf);
+		Assert.Equal(500.0f, Get<HighscoreHandler>().highscore.GetPoints(Highscore.AddScoreKind.souvenirs, 1));
+	}
+
+	[Fact]
+	public void Job16_LevelAndScenarioScores()
+	{
+		using Game g = new Game();
+		Enter(g, "Story (Button)");
+		Push(g, () => Active("Levelscore/Panel"), 60, "the level score");
+		Highscore score = Get<HighscoreHandler>().highscore;
+		g.Run(1.5f);
+		Assert.True(Active("Levelscore/Panel/Coins (Item)"));
+		Assert.False(Active("Levelscore/Panel/Stunts (Item)"));
+		g.Host.TouchDown(new Vector2(500, 300));
+		g.Host.TouchUp();
+		Assert.True(Active("Levelscore/Panel/Stunts (Item)"));
+		Assert.Equal(Shown(score.GetTotalLevelscore()), Text("Levelscore/Panel/Total (Label)"));
+		Assert.Equal("+ " + Shown(score.GetLevelscore(Highscore.ScoreKind.time)), Text("Levelscore/Panel/Time (Item)"));
+		Assert.Equal(3.0f, score.GetLevelscore(Highscore.ScoreKind.bags));
+		Assert.True(score.GetLevelscore(Highscore.ScoreKind.time) > 0);
+
+		Push(g, () => HostCommands.Find("Continue (Button)") != null && Active("Continue (Button)"), 200, "the scenario score");
+		for(int i = 0; i < 3; i++)
+		{
+			Assert.Equal(Shown(score.GetTotalLevelscore(i)), Text("Level" + (i + 1) + " (Item)/Score (Label)"));
+		}
+		Assert.Equal(Shown(score.GetScenarioBonusscore(Highscore.ScenarioScoreKind.allBags)), Text("AllBags (Item)"));
+		Assert.Equal(Shown(score.GetTotalScenarioscore()), Text("Scenarioscore/Panel/Total (Label)"));
+		StoryState story = Get<StoryState>();
+		Assert.Equal(Mathf.RoundToInt(score.GetTotalScenarioscore()), story.scenarioStates[0].score);
+		Assert.Equal("+ " + Shown(story.scenarioStates[0].score - 1), Text("NewRecord/Value (Label)"));
+		Assert.True(story.scenarioStates[1].unlocked);
+		Assert.Equal(1, g.Count("[sound] sfx_NewRecord"));
+
+		g.Click("Retry (Button)");
+		g.RunUntil(() => g.Count("[scene] StoryLevel01") == 2, 3, "the retry");
+		Assert.Equal(1, score.GetLevelNumber());
+		Assert.Equal(0.0f, score.GetTotalScenarioscore());
+	}
+
+	[Fact]
+	public void Job20_EditorSplineTerrain()
+	{
+		using Game g = new Game();
+		GameObject editor = new GameObject("Editor");
+		LevelHandler level = editor.AddComponent<LevelHandler>();
+		level.MainPart.numberOfTerrainParts = 2;
+		TerrainGenerator generator = editor.AddComponent<TerrainGenerator>();
+		generator.levelHandler = level;
+		EditorTerrainHandler terrain = editor.AddComponent<EditorTerrainHandler>();
+		terrain.generator = generator;
+		GameObject splineObject = new GameObject("Spline");
+		EditorSplineTerrainHandler handler = splineObject.AddComponent<EditorSplineTerrainHandler>();
+		handler.editorTerrainHandler = terrain;
+		handler.generator = generator;
+		g.Step();
+
+		handler.organize.generateFromEditorTerrainHandler = true;
+		g.Step();
+		Assert.False(handler.organize.generateFromEditorTerrainHandler);
+		BezierSpline spline = splineObject.GetComponent<BezierSplineComponent>().Spline;
+		Assert.Same(spline, handler.Splinemap);
+		Assert.True(spline.m_points.Count > 5);
+		Assert.All(spline.m_points, p => Assert.Equal(BaseSpline.SplinePointType.Bezier, p.m_type));
+		for(int i = 1; i + 1 < spline.m_points.Count; i++)
+		{
+			Vector3 p = spline.m_points[i].m_point;
+			Assert.True(p.x > spline.m_points[i - 1].m_point.x);
+			Assert.True(p.x + spline.m_points[i].m_prevctrl.x >= (p.x + spline.m_points[i - 1].m_point.x) / 2 - 0.01f);
+			Assert.True(p.x + spline.m_points[i].m_nextctrl.x <= (p.x + spline.m_points[i + 1].m_point.x) / 2 + 0.01f);
+		}
+		Assert.InRange(spline.Length, 600, 800);
+
+		handler.organize.generateSplineTerrain = true;
+		g.Step();
+		Assert.Equal(5, splineObject.transform.childCount);
+		GameObject part = Find("Spline/Terrain_3");
+		Assert.Equal(260.0f, part.transform.localPosition.x);
+		Assert.NotNull(part.GetComponent<MeshCollider>().sharedMesh);
+		Assert.Equal(2, part.GetComponent<SceneTerrainPart>().terrainPartIndex);
+		TerrainPart original = terrain.TotalTerrain.terrainParts[2];
+		TerrainPart smooth = handler.SplineTerrain.terrainParts[2];
+		for(int i = 0; i < original.terrainInfo.surfacepoints.Count; i += 10)
+		{
+			Assert.Equal(original.terrainInfo.surfacepoints[i].point.x, smooth.terrainInfo.surfacepoints[i].point.x);
+			Assert.Equal(original.terrainInfo.surfacepoints[i].point.y, smooth.terrainInfo.surfacepoints[i].point.y, 0);
+		}
+
+		handler.organize.removeSplineTerrain = true;
+		g.Step();
+		Assert.Null(handler.SplineTerrain);
+		Assert.Equal(0, splineObject.transform.childCount);
+	}
+}
