@@ -17,6 +17,8 @@ public class HostCommands
 		"  key <KeyCode>                 press and release a key (e.g. P, Escape)\n" +
 		"  run <seconds>                 run the game for that long\n" +
 		"  show <object name or path>    active state, position, texts and sprites under it\n" +
+		"  set <object> <Component>.<field>[.<field>] <value>   an inspector value (bool, number, text, enum)\n" +
+		"  load <scene>                  Application.LoadLevel (scenes: " + "Mainmenu, StoryLevel01..04, EndlessLevel, StoryEndscreen, LevelEditor)\n" +
 		"  quit                          OnApplicationQuit (saves the game), then exit\n" +
 		"  help                          this text\n" +
 		"Each input command runs one frame afterwards. Log lines, sounds, music and scene loads print as they happen.";
@@ -172,6 +174,16 @@ public class HostCommands
 				output.Write(shown == null ? "no object \"" + rest + "\"\n" : Show(shown));
 				return;
 
+			case "set":
+				string[] parts = rest.Split(' ');
+				output.Write(parts.Length < 3 ? "usage: set <object> <Component>.<field> <value>\n" : Set(string.Join(" ", parts, 0, parts.Length - 2), parts[parts.Length - 2], parts[parts.Length - 1]));
+				return;
+
+			case "load":
+				Application.LoadLevel(rest);
+				Step();
+				return;
+
 			case "quit":
 				Quit();
 				return;
@@ -231,6 +243,53 @@ public class HostCommands
 	}
 
 	/// <summary>
+	/// Sets a field of a component as the editor's inspector does, e.g. "SplineTerrain",
+	/// "EditorSplineTerrainHandler.organize.generateSplineTerrain", "true"; returns the reply.
+	/// </summary>
+	public static string Set(string objectName, string fieldPath, string value)
+	{
+		GameObject go = Find(objectName);
+		string[] names = fieldPath.Split('.');
+		Component component = null;
+		foreach(Component candidate in go == null ? new Component[0] : go.GetComponents<Component>())
+		{
+			if(candidate.GetType().Name == names[0])
+			{
+				component = candidate;
+			}
+		}
+		if(component == null || names.Length < 2)
+		{
+			return "no component \"" + names[0] + "\" on \"" + objectName + "\"\n";
+		}
+		object target = component;
+		for(int i = 1; i < names.Length; i++)
+		{
+			System.Reflection.FieldInfo field = target == null ? null : target.GetType().GetField(names[i],
+				System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
+			if(field == null)
+			{
+				return "no field \"" + names[i] + "\" in " + fieldPath + "\n";
+			}
+			if(i < names.Length - 1)
+			{
+				target = field.GetValue(target);
+				continue;
+			}
+			try
+			{
+				field.SetValue(target, field.FieldType.IsEnum ? System.Enum.Parse(field.FieldType, value, true)
+					: System.Convert.ChangeType(value, field.FieldType, CultureInfo.InvariantCulture));
+			}
+			catch(System.Exception)
+			{
+				return "\"" + value + "\" is no " + field.FieldType.Name + "\n";
+			}
+		}
+		return fieldPath + " = " + value + "\n";
+	}
+
+	/// <summary>
 	/// OnApplicationQuit to every script (the savegame is written), then the host stops.
 	/// </summary>
 	public void Quit()
@@ -273,8 +332,8 @@ public class HostCommands
 	}
 
 	/// <summary>
-	/// The object's path, active state, position and components, then every object under it that
-	/// shows a text or a sprite.
+	/// The object's path, active state, position (scale, velocity), components and children, then
+	/// every object under it that shows a text, a sprite or a texture.
 	/// </summary>
 	public static string Show(GameObject go)
 	{
@@ -303,6 +362,15 @@ public class HostCommands
 		if(components.Count > 0)
 		{
 			text.Append("  components: ").Append(string.Join(", ", components)).Append('\n');
+		}
+		if(go.transform.childCount > 0)
+		{
+			List<string> children = new List<string>();
+			for(int i = 0; i < go.transform.childCount; i++)
+			{
+				children.Add(go.transform.GetChild(i).name);
+			}
+			text.Append("  children: ").Append(string.Join(", ", children)).Append('\n');
 		}
 		AppendVisuals(go, ".", text);
 		return text.ToString();

@@ -83,7 +83,7 @@ public static partial class Scenes
 		controller.particleSystems.pimpOffPS = Add<ParticleSystem>(receiver, "PimpOff (Particles)");
 		controller.particleSystems.nitroPS = Add<ParticleSystem>(receiver, "Nitro (Particles)");
 		controller.crashParticleSystem = Prefab("CrashParticles", p => Add<ParticleSystem>(p, "Snow (Particles)"));
-		controller.landingParticleSystem = controller.crashParticleSystem;
+		controller.landingParticleSystem = Prefab("LandingParticles", p => Add<ParticleSystem>(p, "Snow (Particles)"));
 		controller.fastParticleSystemsParent = fastParticles;
 		controller.multiplicatorLabel = Inactive(Label(hud, "Multiplicator (Label)", string.Empty).gameObject);
 		controller.stuntLabel = Inactive(Label(hud, "Stunt (Label)", string.Empty).gameObject);
@@ -452,9 +452,9 @@ public static partial class Scenes
 		displayer.onDoneReceiver = receiver;
 		displayer.functionName = "OnLevelscoreDone";
 		displayer.levelNames = new string[] { "TID_level1", "TID_level2", "TID_level3" };
-		// A bags entry stops the line-by-line fade-in (see LevelscoreDisplayer), so the queue holds the other six.
+		// the bags entry last: it multiplies the lines summed before it
 		displayer.playQueue = new Highscore.ScoreKind[] { Highscore.ScoreKind.coins, Highscore.ScoreKind.souvenirs, Highscore.ScoreKind.time,
-			Highscore.ScoreKind.timeInAir, Highscore.ScoreKind.jumpHeight, Highscore.ScoreKind.stunts };
+			Highscore.ScoreKind.timeInAir, Highscore.ScoreKind.jumpHeight, Highscore.ScoreKind.stunts, Highscore.ScoreKind.bags };
 		return displayer;
 	}
 
@@ -591,5 +591,28 @@ public static partial class Scenes
 		Label(item, "Caption (Label)", caption);
 		Anim(item, 0.5f, clip);
 		return item;
+	}
+
+	/// <summary>
+	/// The editor's terrain tools (no script loads this scene; the host's load command does): the
+	/// edited level's terrain and the spline terrain handler, driven by its organize flags.
+	/// </summary>
+	static void BuildLevelEditor()
+	{
+		GameObject level = Obj(null, "Level");
+		LevelHandler levelHandler = level.AddComponent<LevelHandler>();
+		levelHandler.resourceManager = level.AddComponent<ResourceManager>();
+		levelHandler.resourceManager.materials = new Material[] { SharedMaterial("Terrain") };
+		levelHandler.resourceManager.levelObjects = new GameObject[0];
+		levelHandler.resourceManager.xmlFiles = new TextAsset[0];
+		levelHandler.Common.material = SharedMaterial("Terrain");
+		TerrainGenerator generator = level.AddComponent<TerrainGenerator>();
+		generator.levelHandler = levelHandler;
+		generator.terrainPhysicMaterial = new PhysicMaterial();
+		EditorTerrainHandler editorTerrain = Add<EditorTerrainHandler>(null, "EditorTerrain");
+		editorTerrain.generator = generator;
+		EditorSplineTerrainHandler splineTerrain = Add<EditorSplineTerrainHandler>(null, "SplineTerrain");
+		splineTerrain.editorTerrainHandler = editorTerrain;
+		splineTerrain.generator = generator;
 	}
 }

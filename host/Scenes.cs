@@ -6,7 +6,10 @@ using UnityEngine;
 
 public static partial class Scenes
 {
-	public static readonly string[] Names = { "Mainmenu", "StoryLevel01", "StoryLevel02", "StoryLevel03", "StoryLevel04", "EndlessLevel", "StoryEndscreen" };
+	/// <summary>
+	/// The scenes the scripts load by name, and "LevelEditor" with the editor's terrain tools.
+	/// </summary>
+	public static readonly string[] Names = { "Mainmenu", "StoryLevel01", "StoryLevel02", "StoryLevel03", "StoryLevel04", "EndlessLevel", "StoryEndscreen", "LevelEditor" };
 
 	/// <summary>
 	/// Prefab assets and shared materials survive scene loads, so they are built once per engine run.
@@ -37,6 +40,7 @@ public static partial class Scenes
 			case "StoryLevel04": BuildLevel(4); break;
 			case "EndlessLevel": BuildLevel(0); break;
 			case "StoryEndscreen": BuildEndscreen(); break;
+			case "LevelEditor": BuildLevelEditor(); break;
 			default: Debug.LogError("Scenes.Build(): there is no scene \"" + name + "\"."); break;
 		}
 	}

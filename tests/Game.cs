@@ -28,8 +28,9 @@ public sealed class Game : IDisposable
 	readonly float frameStep;
 	int checkedLines;
 
-	public Game(RuntimePlatform platform = RuntimePlatform.WindowsPlayer, string device = "PC", SystemLanguage language = SystemLanguage.English, float frameStep = 1.0f / 30.0f)
+	public Game(RuntimePlatform platform = RuntimePlatform.WindowsPlayer, string device = "PC", SystemLanguage language = SystemLanguage.English, float frameStep = 1.0f / 30.0f, bool debug = false)
 	{
+		Debug = debug;
 		this.platform = platform;
 		this.device = device;
 		this.language = language;

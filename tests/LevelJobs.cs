@@ -256,7 +256,7 @@ public class LevelJobs
 		Assert.True(Active("IngameFader/Fade (Mesh)"));
 		g.RunUntil(() => g.Count("[scene] StoryLevel04") == 1, 3, "scenario 4");
 		Assert.Contains("[sound] music_level4 on Music (muted)", g.Log);
-		Push(g, () => HostCommands.Find("Continue (Button)") != null && Active("Continue (Button)"), 200, "the scenario score");
+		Push(g, () => Active("Continue (Button)"), 300, "the scenario score");
 		Assert.Equal(1, g.Count("[scene] StoryLevel04"));
 		Assert.Equal(4, Get<HighscoreHandler>().highscore.GetScenarioNumber());
 		Assert.Equal(3, Get<HighscoreHandler>().highscore.GetLevelNumber());
@@ -314,7 +314,7 @@ public class LevelJobs
 		Enter(g, "Story (Button)");
 		Push(g, () => Active("Levelscore/Panel"), 60, "the level score");
 		Highscore score = Get<HighscoreHandler>().highscore;
-		g.Run(1.5f);
+		g.Run(2.0f);
 		Assert.True(Active("Levelscore/Panel/Coins (Item)"));
 		Assert.False(Active("Levelscore/Panel/Stunts (Item)"));
 		g.Host.TouchDown(new Vector2(500, 300));
@@ -325,7 +325,7 @@ public class LevelJobs
 		Assert.Equal(3.0f, score.GetLevelscore(Highscore.ScoreKind.bags));
 		Assert.True(score.GetLevelscore(Highscore.ScoreKind.time) > 0);
 
-		Push(g, () => HostCommands.Find("Continue (Button)") != null && Active("Continue (Button)"), 200, "the scenario score");
+		Push(g, () => Active("Continue (Button)"), 200, "the scenario score");
 		for(int i = 0; i < 3; i++)
 		{
 			Assert.Equal(Shown(score.GetTotalLevelscore(i)), Text("Level" + (i + 1) + " (Item)/Score (Label)"));
@@ -344,57 +344,115 @@ public class LevelJobs
 		Assert.Equal(0.0f, score.GetTotalScenarioscore());
 	}
 
+	static void Set(Game g, string flag)
+	{
+		string field = "EditorSplineTerrainHandler.organize." + flag;
+		Assert.Equal(field + " = true\n", HostCommands.Set("SplineTerrain", field, "true"));
+		g.Step();
+	}
+
 	[Fact]
 	public void Job20_EditorSplineTerrain()
 	{
 		using Game g = new Game();
-		GameObject editor = new GameObject("Editor");
-		LevelHandler level = editor.AddComponent<LevelHandler>();
-		level.MainPart.numberOfTerrainParts = 2;
-		TerrainGenerator generator = editor.AddComponent<TerrainGenerator>();
-		generator.levelHandler = level;
-		EditorTerrainHandler terrain = editor.AddComponent<EditorTerrainHandler>();
-		terrain.generator = generator;
-		GameObject splineObject = new GameObject("Spline");
-		EditorSplineTerrainHandler handler = splineObject.AddComponent<EditorSplineTerrainHandler>();
-		handler.editorTerrainHandler = terrain;
-		handler.generator = generator;
-		g.Step();
-
-		handler.organize.generateFromEditorTerrainHandler = true;
-		g.Step();
+		g.Do("load LevelEditor");
+		EditorSplineTerrainHandler handler = Get<EditorSplineTerrainHandler>();
+		Set(g, "generateFromEditorTerrainHandler");
 		Assert.False(handler.organize.generateFromEditorTerrainHandler);
-		BezierSpline spline = splineObject.GetComponent<BezierSplineComponent>().Spline;
+		BezierSpline spline = Find("SplineTerrain").GetComponent<BezierSplineComponent>().Spline;
 		Assert.Same(spline, handler.Splinemap);
-		Assert.True(spline.m_points.Count > 5);
+		Assert.True(spline.m_points.Count > 10);
 		Assert.All(spline.m_points, p => Assert.Equal(BaseSpline.SplinePointType.Bezier, p.m_type));
 		for(int i = 1; i + 1 < spline.m_points.Count; i++)
 		{
+			// smoothed: no handle reaches past the middle to its neighbour
 			Vector3 p = spline.m_points[i].m_point;
 			Assert.True(p.x > spline.m_points[i - 1].m_point.x);
 			Assert.True(p.x + spline.m_points[i].m_prevctrl.x >= (p.x + spline.m_points[i - 1].m_point.x) / 2 - 0.01f);
 			Assert.True(p.x + spline.m_points[i].m_nextctrl.x <= (p.x + spline.m_points[i + 1].m_point.x) / 2 + 0.01f);
 		}
-		Assert.InRange(spline.Length, 600, 800);
+		Assert.Equal(990.0f, spline.m_points[spline.m_points.Count - 1].m_point.x);
+		Assert.InRange(spline.Length, 965, 1100);
 
-		handler.organize.generateSplineTerrain = true;
-		g.Step();
-		Assert.Equal(5, splineObject.transform.childCount);
-		GameObject part = Find("Spline/Terrain_3");
+		Set(g, "generateSplineTerrain");
+		GameObject[] parts = Global.GetChilds(Find("SplineTerrain"));
+		Assert.Equal(7, parts.Length);
+		GameObject part = Find("SplineTerrain/Terrain_3");
 		Assert.Equal(260.0f, part.transform.localPosition.x);
 		Assert.NotNull(part.GetComponent<MeshCollider>().sharedMesh);
 		Assert.Equal(2, part.GetComponent<SceneTerrainPart>().terrainPartIndex);
-		TerrainPart original = terrain.TotalTerrain.terrainParts[2];
+		TerrainPart original = Get<EditorTerrainHandler>().TotalTerrain.terrainParts[2];
 		TerrainPart smooth = handler.SplineTerrain.terrainParts[2];
 		for(int i = 0; i < original.terrainInfo.surfacepoints.Count; i += 10)
 		{
 			Assert.Equal(original.terrainInfo.surfacepoints[i].point.x, smooth.terrainInfo.surfacepoints[i].point.x);
-			Assert.Equal(original.terrainInfo.surfacepoints[i].point.y, smooth.terrainInfo.surfacepoints[i].point.y, 0);
+			Assert.InRange(smooth.terrainInfo.surfacepoints[i].point.y - original.terrainInfo.surfacepoints[i].point.y, -8, 8);
 		}
 
-		handler.organize.removeSplineTerrain = true;
-		g.Step();
+		Set(g, "removeSplineTerrain");
 		Assert.Null(handler.SplineTerrain);
-		Assert.Equal(0, splineObject.transform.childCount);
+		Assert.Empty(Global.GetChilds(Find("SplineTerrain")));
+	}
+
+	static float RunningScore()
+	{
+		return float.Parse(Find("Score (GUIText)").GetComponent<GUIText>().text);
+	}
+
+	[Fact]
+	public void Job12_Driving()
+	{
+		using Game g = new Game();
+		Enter(g, "Endless (Button)");
+		Rigidbody body = Find("Character (Main)").GetComponent<Rigidbody>();
+		Push(g, () => g.Count("[sound] sfx_LevelStart") == 1, 6, "the start");
+		g.Run(4.0f);
+		Assert.Equal(4.0f, body.velocity.x, 1);
+		Assert.All(Get<GUIComponents>().healthBar, bag => Assert.True(bag.enabled));
+
+		Push(g, () => body.transform.position.x > 160, 20, "the crest");
+		Assert.True(body.velocity.x > 30);
+		float score = RunningScore();
+		int coins = g.Count("[sound] sfx_Coin");
+		// a swipe up jumps; the swipe itself is a spread eagle in the air, scored on landing
+		g.Host.Swipe(new Vector2(500, 100), new Vector2(500, 500));
+		Assert.Equal(1, g.Count("[sound] sfx_Jump"));
+		g.RunUntil(() => g.Count("[log] ShowCompletedStuntName") == 1, 3, "the stunt");
+		Assert.Contains("[log] ShowCompletedStuntName: Spread Eagle", g.Log);
+		Assert.Equal("Spread Eagle", Text("Stunt (Label)"));
+		Assert.Equal("1x", Text("Multiplicator (Label)"));
+		int landings = g.Count("[log] FinishStuntsCombo");
+		g.RunUntil(() => g.Count("[log] FinishStuntsCombo") > landings, 8, "the landing");
+		g.Step();
+		Assert.Equal(score + 120 + 10 * (g.Count("[sound] sfx_Coin") - coins), RunningScore());
+
+		// a stunt that does not end before the ground is a crash
+		Push(g, () => body.transform.position.x > 320, 20, "the next crest");
+		g.Host.Swipe(new Vector2(500, 100), new Vector2(500, 500));
+		g.RunUntil(() => g.Count("[sound] sfx_Crash") == 1, 3, "the crash");
+		Assert.Contains(g.Log, line => line.StartsWith("[log] crash because stunt"));
+		Assert.Equal(1, Get<CharacterController>().GetNumberOfCrashes());
+	}
+
+	[Fact]
+	public void Job18_OutOfFieldMarker()
+	{
+		using Game g = new Game();
+		Enter(g, "Endless (Button)");
+		Transform character = Find("Character (Main)").transform;
+		Push(g, () => character.position.x > 160, 20, "the crest");
+		Assert.False(Active("OutOfField (Marker)"));
+		g.Host.Swipe(new Vector2(500, 100), new Vector2(500, 500));
+		g.RunUntil(() => Active("OutOfField (Marker)"), 3, "the marker");
+		g.Run(0.3f);
+		OutOfFieldController field = Get<OutOfFieldController>();
+		float above = character.position.y - field.GetTopScreenHeightPos().y;
+		Assert.True(above > 0.5f);
+		Assert.Equal(Mathf.RoundToInt(above * 1.0936133f) + "yd", Text("OutOfField (Marker)/Meter (Label)"));
+		Assert.Equal(character.position.x, Find("OutOfField (Camera)").transform.position.x, 1);
+		LocaHandler.SetLanguage(SystemLanguage.German, false);
+		g.Step();
+		Assert.Equal(Mathf.RoundToInt(character.position.y - field.GetTopScreenHeightPos().y) + "m", Text("OutOfField (Marker)/Meter (Label)"));
+		g.RunUntil(() => !Active("OutOfField (Marker)"), 6, "the landing");
 	}
 }

@@ -52,6 +52,9 @@ public class MenuJobs
 		Assert.Equal("1,200", Text("Scenario1 (Item)/Score (Label)"));
 		Assert.Equal("300", Text("Scenario2 (Item)/Score (Label)"));
 		Assert.Equal("", Text("Scenario3 (Item)/Score (Label)"));
+		Assert.True(Active("Scenario2 (Button)/State/Unlocked (Sprite)"));
+		Assert.False(Active("Scenario3 (Button)/State/Unlocked (Sprite)"));
+		Assert.True(Active("Scenario3 (Button)/State/Locked (Sprite)"));
 		Assert.Equal("1,577", Text("Totalscore (Label)"));
 		Assert.True(Active("Scenario1 (Item)/Souvenir2/Collected (Sprite)"));
 		Assert.False(Active("Scenario1 (Item)/Souvenir2/Uncollected (Sprite)"));
