@@ -128,6 +128,7 @@ public class LevelJobs
 	public void Job17_PauseContinueRestartMainmenu()
 	{
 		using Game g = new Game();
+		StoryState story = Get<StoryState>();
 		Enter(g, "Endless (Button)");
 		Push(g, () => Find("Character (Main)").transform.position.x > 20, 10, "driving");
 		g.Click("Pause (Button)");
@@ -162,6 +163,9 @@ public class LevelJobs
 		Assert.True(System.IO.File.Exists(System.IO.Path.Combine(g.Data, "PlayerPrefs.txt")));
 		g.Run(1.0f);
 		Assert.True(Active("Play (Button)"));
+		// the menu brings a second persistent root, which gives way to the kept one
+		Assert.Single(Engine.GameObjects(), go => go.name == "Hillride (Persistent)");
+		Assert.Same(story, Get<StoryState>());
 	}
 
 	static GameObject[] Clouds()

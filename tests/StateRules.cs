@@ -177,3 +177,16 @@ public class LocaRules
 		Assert.False(LocaHandler.GetLanguagemenuUpdateFlag());
 	}
 }
+
+public class PlatformRules
+{
+	[Theory]
+	[InlineData(RuntimePlatform.Android, false)]
+	[InlineData(RuntimePlatform.OSXPlayer, true)]
+	public void PostEffectsRunOnlyOffMobiles(RuntimePlatform platform, bool enabled)
+	{
+		using Game g = new Game(platform, "Device");
+		LevelJobs.Enter(g, "Endless (Button)");
+		Assert.Equal(enabled, Get<PostEffectsBase>().enabled);
+	}
+}

@@ -31,7 +31,7 @@ namespace UnityEngine
 		{
 			playing = true;
 			startTime = Time.time;
-			LogSound(clip, volume);
+			LogSound(clip);
 		}
 
 		public void Stop()
@@ -41,16 +41,16 @@ namespace UnityEngine
 
 		public void PlayOneShot(AudioClip clip, float volumeScale = 1f)
 		{
-			LogSound(clip, volume * volumeScale);
+			LogSound(clip);
 		}
 
-		private void LogSound(AudioClip sound, float vol)
+		private void LogSound(AudioClip sound)
 		{
 			if (sound == null)
 			{
 				return;
 			}
-			Engine.Write("[sound] " + sound.name + " on " + gameObject.name + (mute || vol <= 0f ? " (muted)" : ""));
+			Engine.Write("[sound] " + sound.name + " on " + gameObject.name + (mute ? " (muted)" : ""));
 		}
 	}
 }

@@ -77,6 +77,7 @@ namespace UnityEngine
 	public class SphereCollider : Collider
 	{
 		private float m_radius = 0.5f;
+		private Vector3 m_center;
 
 		public float radius
 		{
@@ -84,9 +85,16 @@ namespace UnityEngine
 			set { m_radius = value; }
 		}
 
+		/// <summary>Local offset of the sphere from its object.</summary>
+		public Vector3 center
+		{
+			get { return m_center; }
+			set { m_center = value; }
+		}
+
 		internal void World(Matrix4x4 m, out Vector3 c, out float r)
 		{
-			c = m.MultiplyPoint3x4(Vector3.zero);
+			c = m.MultiplyPoint3x4(m_center);
 			r = m_radius * MaxScale(m);
 		}
 
