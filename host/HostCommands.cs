@@ -16,9 +16,9 @@ public class HostCommands
 		"  swipe <x1> <y1> <x2> <y2>     a quick swipe (0.13 s) from one screen point to another\n" +
 		"  key <KeyCode>                 press and release a key (e.g. P, Escape)\n" +
 		"  run <seconds>                 run the game for that long\n" +
-		"  show <object name or path>    active state, position, texts and sprites under it\n" +
+		"  show <object name or path>    active state, position, components, children, texts and sprites under it\n" +
 		"  set <object> <Component>.<field>[.<field>] <value>   an inspector value (bool, number, text, enum)\n" +
-		"  load <scene>                  Application.LoadLevel (scenes: " + "Mainmenu, StoryLevel01..04, EndlessLevel, StoryEndscreen, LevelEditor)\n" +
+		"  load <scene>                  Application.LoadLevel (Mainmenu, StoryLevel01..04, EndlessLevel, StoryEndscreen, LevelEditor)\n" +
 		"  quit                          OnApplicationQuit (saves the game), then exit\n" +
 		"  help                          this text\n" +
 		"Each input command runs one frame afterwards. Log lines, sounds, music and scene loads print as they happen.";
@@ -58,7 +58,6 @@ public class HostCommands
 		Engine.PersistentDataPath = dataPath;
 		PreviewLabs.PlayerPrefs.Reload();
 		HillrideDebugMode.isDebug = debug;
-		NGUITools.soundVolume = 1.0f;
 		Scenes.Register();
 		Engine.LoadScene("Mainmenu");
 		return new HostCommands(frameStep);

@@ -34,7 +34,11 @@ public static partial class Scenes
 		character.layer = LayerMask.NameToLayer("Character");
 		Rigidbody body = character.AddComponent<Rigidbody>();
 		body.constraints = RigidbodyConstraints.FreezeRotation | RigidbodyConstraints.FreezePositionX | RigidbodyConstraints.FreezePositionZ;
-		character.AddComponent<SphereCollider>().radius = 1.0f;
+		// the pivot rests half a radius above the ground (CharacterController.GroundToTerrain), so the
+		// sphere's centre sits half a radius above the pivot
+		SphereCollider sphere = character.AddComponent<SphereCollider>();
+		sphere.radius = 1.0f;
+		sphere.center = new Vector3(0, 0.5f, 0);
 		GameObject receiver = Obj(null, "Character (Receiver)", 5, 2, 0);
 		GameObject model = Obj(receiver, "Model");
 		GameObject meshAni = MeshObject(model, "MeshAni", SharedMaterial("Character"));

@@ -15,10 +15,6 @@ public sealed class Game : IDisposable
 	public readonly string Data;
 	public readonly List<string> Log = new List<string>();
 	/// <summary>
-	/// Script exceptions fail the test at the next command unless a test expects them.
-	/// </summary>
-	public bool AllowExceptions;
-	/// <summary>
 	/// The host's debug mode for the next (re)start.
 	/// </summary>
 	public bool Debug;
@@ -28,7 +24,8 @@ public sealed class Game : IDisposable
 	readonly float frameStep;
 	int checkedLines;
 
-	public Game(RuntimePlatform platform = RuntimePlatform.WindowsPlayer, string device = "PC", SystemLanguage language = SystemLanguage.English, float frameStep = 1.0f / 30.0f, bool debug = false)
+	public Game(RuntimePlatform platform = RuntimePlatform.WindowsPlayer, string device = "PC",
+		SystemLanguage language = SystemLanguage.English, float frameStep = 1.0f / 30.0f, bool debug = false)
 	{
 		Debug = debug;
 		this.platform = platform;
@@ -65,7 +62,7 @@ public sealed class Game : IDisposable
 	}
 
 	/// <summary>
-	/// Runs frames until the condition holds; fails after the given game-independent seconds.
+	/// Runs frames until the condition holds; fails after the given seconds of frames.
 	/// </summary>
 	public void RunUntil(Func<bool> condition, float maxSeconds, string what)
 	{
@@ -127,11 +124,14 @@ public sealed class Game : IDisposable
 		return Log.Skip(mark);
 	}
 
+	/// <summary>
+	/// A script exception fails the test at the command that raised it.
+	/// </summary>
 	void Check()
 	{
 		for(; checkedLines < Log.Count; checkedLines++)
 		{
-			Assert.False(!AllowExceptions && Log[checkedLines].StartsWith("[exception]"), Log[checkedLines]);
+			Assert.False(Log[checkedLines].StartsWith("[exception]"), Log[checkedLines]);
 		}
 	}
 

@@ -183,7 +183,7 @@ public class LevelJobs
 		Assert.Equal(ambient.levelFogColors[0], RenderSettings.fogColor);
 		Assert.Equal(ambient.lightColors[0], Get<Light>().color);
 		Assert.Contains("[sound] ambient_wind on Ambient (Sound)", g.Log);
-		Assert.Contains("[sound] music_level1 on Music (muted)", g.Log);
+		Assert.Contains("[sound] music_level1 on Music", g.Log);
 		int clouds = Clouds().Length;
 		Assert.True(clouds > 0);
 		float yeti = Find("Yeti").transform.position.x;
@@ -259,7 +259,7 @@ public class LevelJobs
 		g.Run(0.5f);
 		Assert.True(Active("IngameFader/Fade (Mesh)"));
 		g.RunUntil(() => g.Count("[scene] StoryLevel04") == 1, 3, "scenario 4");
-		Assert.Contains("[sound] music_level4 on Music (muted)", g.Log);
+		Assert.Contains("[sound] music_level4 on Music", g.Log);
 		Push(g, () => Active("Continue (Button)"), 300, "the scenario score");
 		Assert.Equal(1, g.Count("[scene] StoryLevel04"));
 		Assert.Equal(4, Get<HighscoreHandler>().highscore.GetScenarioNumber());

@@ -211,7 +211,7 @@ public class MenuRules
 		music.PlayMusic(MusicCollection.MusicType.MainMenu);
 		Assert.Empty(g.Since(mark));
 		music.PlayMusic(MusicCollection.MusicType.Level3);
-		Assert.Equal(new[] { "[sound] music_level3 on Music (muted)" }, g.Since(mark));
+		Assert.Equal(new[] { "[sound] music_level3 on Music" }, g.Since(mark));
 		g.Run(0.5f);
 		Assert.True(menuTrack.volume < 0.3f);
 		g.Run(1.0f);

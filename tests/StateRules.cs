@@ -101,7 +101,8 @@ public class OptionRules
 		music.PlayJingle(MusicCollection.MusicType.EndScreen);
 		Assert.Empty(g.Since(mark));
 		music.PlayMusic(MusicCollection.MusicType.Level2);
-		Assert.Contains("[sound] music_level2 on Music (muted)", g.Since(mark));
+		Assert.Contains("[sound] music_level2 on Music", g.Since(mark));
+		Assert.True(System.Array.Find(music.GetComponents<AudioSource>(), source => source.clip.name == "music_level2").mute);
 		Get<OptionState>().SetMusic(true);
 		Assert.All(music.GetComponents<AudioSource>(), source => Assert.False(source.mute));
 		Assert.True(Get<OptionState>().options.sound);
