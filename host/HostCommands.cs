@@ -70,7 +70,7 @@ public class HostCommands
 	{
 		if(touching)
 		{
-			Engine.SetTouches(new Touch(0, touchPhase, touchPosition, Vector2.zero, FrameStep, 1));
+			Engine.SetTouches(new Touch(0, touchPhase, touchPosition));
 			Engine.MousePosition = touchPosition;
 			touchPhase = TouchPhase.Stationary;
 		}
@@ -305,7 +305,7 @@ public class HostCommands
 		GameObject found = null;
 		foreach(GameObject go in Engine.GameObjects())
 		{
-			if(go.name == nameOrPath || (nameOrPath.Contains("/") && ("/" + PathOf(go)).EndsWith("/" + nameOrPath)))
+			if(go.name == nameOrPath || (nameOrPath.Contains("/") && ("/" + go.GetHierarchyName()).EndsWith("/" + nameOrPath)))
 			{
 				if(go.activeInHierarchy)
 				{
@@ -320,16 +320,6 @@ public class HostCommands
 		return found;
 	}
 
-	public static string PathOf(GameObject go)
-	{
-		string path = go.name;
-		for(Transform parent = go.transform.parent; parent != null; parent = parent.parent)
-		{
-			path = parent.name + "/" + path;
-		}
-		return path;
-	}
-
 	/// <summary>
 	/// The object's path, active state, position (scale, velocity), components and children, then
 	/// every object under it that shows a text, a sprite or a texture.
@@ -338,7 +328,7 @@ public class HostCommands
 	{
 		StringBuilder text = new StringBuilder();
 		Vector3 position = go.transform.position;
-		text.Append(PathOf(go)).Append(go.activeInHierarchy ? " [active]" : go.activeSelf ? " [inactive parent]" : " [inactive]")
+		text.Append(go.GetHierarchyName()).Append(go.activeInHierarchy ? " [active]" : go.activeSelf ? " [inactive parent]" : " [inactive]")
 			.Append(" at (").Append(Number(position.x)).Append(", ").Append(Number(position.y)).Append(", ").Append(Number(position.z)).Append(")\n");
 		Vector3 scale = go.transform.localScale;
 		if(scale != Vector3.one)

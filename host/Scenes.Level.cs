@@ -475,7 +475,7 @@ public static partial class Scenes
 		GameObject scenarioscoreObject = Obj(hud, "Scenarioscore");
 		GameObject panel = Obj(scenarioscoreObject, "Panel");
 		ScenarioscoreAssigner assigner = scenarioscoreObject.AddComponent<ScenarioscoreAssigner>();
-		ScenarioscoreButtonHandler buttonHandler = scenarioscoreObject.AddComponent<ScenarioscoreButtonHandler>();
+		scenarioscoreObject.AddComponent<ScenarioscoreButtonHandler>();
 		assigner.panel = panel;
 		assigner.panelFadeInAni = Anim(panel, 0.5f, "ScenarioscoreFadeIn");
 		Label(panel, "Caption (Label)", "TID_score_scenarioscore");

@@ -7,11 +7,6 @@ using UnityEngine;
 public static partial class Scenes
 {
 	/// <summary>
-	/// The scenes the scripts load by name, and "LevelEditor" with the editor's terrain tools.
-	/// </summary>
-	public static readonly string[] Names = { "Mainmenu", "StoryLevel01", "StoryLevel02", "StoryLevel03", "StoryLevel04", "EndlessLevel", "StoryEndscreen", "LevelEditor" };
-
-	/// <summary>
 	/// Prefab assets and shared materials survive scene loads, so they are built once per engine run.
 	/// </summary>
 	static readonly Dictionary<string, Object> assets = new Dictionary<string, Object>();

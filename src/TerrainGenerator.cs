@@ -150,22 +150,10 @@ public class TerrainGenerator : MonoBehaviour
 		// Clockwise seen from outside: the top faces up, the front faces -z (towards the camera).
 		int[] triangles = new int[(count - 1) * 12];
 		for (int i = 0; i < count - 1; i++) {
-			int t = i * 12;
 			int a = i * 2;
-			triangles[t] = a;
-			triangles[t + 1] = a + 1;
-			triangles[t + 2] = a + 2;
-			triangles[t + 3] = a + 1;
-			triangles[t + 4] = a + 3;
-			triangles[t + 5] = a + 2;
-			
+			SetQuad(triangles, i * 12, a, a + 1, a + 2, a + 3);
 			int f = front + i * 2;
-			triangles[t + 6] = f + 1;
-			triangles[t + 7] = f;
-			triangles[t + 8] = f + 3;
-			triangles[t + 9] = f;
-			triangles[t + 10] = f + 2;
-			triangles[t + 11] = f + 3;
+			SetQuad(triangles, i * 12 + 6, f + 1, f, f + 3, f + 2);
 		}
 		
 		part.mesh.vertices = vertices;
@@ -206,14 +194,8 @@ public class TerrainGenerator : MonoBehaviour
 		}
 		int[] triangles = new int[(count - 1) * 6];
 		for (int i = 0; i < count - 1; i++) {
-			int t = i * 6;
 			int a = i * 2;
-			triangles[t] = a;
-			triangles[t + 1] = a + 1;
-			triangles[t + 2] = a + 2;
-			triangles[t + 3] = a + 1;
-			triangles[t + 4] = a + 3;
-			triangles[t + 5] = a + 2;
+			SetQuad(triangles, i * 6, a, a + 1, a + 2, a + 3);
 		}
 		part.colliderMesh.vertices = vertices;
 		part.colliderMesh.triangles = triangles;
@@ -226,6 +208,19 @@ public class TerrainGenerator : MonoBehaviour
 			mesh.RecalculateBounds();
 			part.colliderMesh.mesh = mesh;
 		}
+	}
+	
+	/// <summary>
+	/// The two triangles of the quad between the vertex pairs (a0, a1) and (b0, b1), written from t.
+	/// </summary>
+	private static void SetQuad(int[] triangles, int t, int a0, int a1, int b0, int b1)
+	{
+		triangles[t] = a0;
+		triangles[t + 1] = a1;
+		triangles[t + 2] = b0;
+		triangles[t + 3] = a1;
+		triangles[t + 4] = b1;
+		triangles[t + 5] = b0;
 	}
 	
 	/// <summary>

@@ -1,4 +1,4 @@
-// Replacement of the UI toolkit's tween base (outside code): while enabled it moves tweenFactor from 0 to 1
+// Replacement of the UI toolkit's tween base (outside code): while enabled it moves its factor from 0 to 1
 // (or back) over duration seconds of real time, so menus tween while the game is paused; at the end it
 // disables itself, sends callWhenFinished, with itself as the argument, to eventReceiver, then calls
 // onFinished (set by the UIButtonTween that played it last).
@@ -15,14 +15,6 @@ public class UITweener : MonoBehaviour
 	float factor;
 	bool forward = true;
 	float lastTime;
-
-	public float tweenFactor
-	{
-		get
-		{
-			return factor;
-		}
-	}
 
 	public void Play(bool forward)
 	{

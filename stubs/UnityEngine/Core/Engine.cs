@@ -190,8 +190,6 @@ namespace UnityEngine
 			Screen.currentResolution = new Resolution { width = width, height = height, refreshRate = 60 };
 		}
 
-		public static float Dpi { get { return Screen.dpi; } set { Screen.dpi = value; } }
-
 		public static Vector3 MousePosition { get { return Input.mousePosition; } set { Input.mousePosition = value; } }
 
 		public static void KeyDown(KeyCode key)
@@ -470,9 +468,6 @@ namespace UnityEngine
 			}
 			return true;
 		}
-
-		/// <summary>For the other parts of the stand-in: a message without a receiver check.</summary>
-		internal static void SendMessage(GameObject go, string name, object value) { Send(go, name, value); }
 
 		/// <summary>SendMessage to the scripts of a live object, disabled ones too; false when none has the method.</summary>
 		internal static bool Send(GameObject go, string name, object value)

@@ -29,22 +29,16 @@ namespace UnityEngine
 
 	public struct Touch
 	{
-		public Touch(int fingerId, TouchPhase phase, Vector2 position, Vector2 deltaPosition, float deltaTime, int tapCount)
+		public Touch(int fingerId, TouchPhase phase, Vector2 position)
 		{
 			this.fingerId = fingerId;
 			this.phase = phase;
 			this.position = position;
-			this.deltaPosition = deltaPosition;
-			this.deltaTime = deltaTime;
-			this.tapCount = tapCount;
 		}
 
 		public int fingerId { get; }
 		public TouchPhase phase { get; }
 		public Vector2 position { get; }
-		public Vector2 deltaPosition { get; }
-		public float deltaTime { get; }
-		public int tapCount { get; }
 	}
 
 	/// <summary>State set by the host through Engine; "Down"/"Up" states and touches last one frame.</summary>

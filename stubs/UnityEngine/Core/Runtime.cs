@@ -92,7 +92,7 @@ namespace UnityEngine
 			string[] files = Directory.Exists(Path.GetDirectoryName(full)) ? Directory.GetFiles(Path.GetDirectoryName(full), Path.GetFileName(full) + ".*") : new string[0];
 			if (files.Length == 0) return null;
 			string ext = Path.GetExtension(files[0]).ToLowerInvariant();
-			if (ext == ".png" || ext == ".jpg") asset = new Texture2D(2, 2);
+			if (ext == ".png" || ext == ".jpg") asset = new Texture2D();
 			else if (ext == ".txt" || ext == ".xml" || ext == ".bytes") asset = new TextAsset(File.ReadAllText(files[0]));
 			else return null;
 			asset.name = Path.GetFileName(path);

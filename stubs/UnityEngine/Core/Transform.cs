@@ -1,10 +1,9 @@
 // Plain stand-in of the game engine's scripting API (not the engine): the transform hierarchy.
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public class Transform : Component, IEnumerable
+	public class Transform : Component
 	{
 		internal Transform parentTransform;
 		internal readonly List<Transform> children = new List<Transform>();
@@ -59,8 +58,6 @@ namespace UnityEngine
 		public int GetChildCount() { return children.Count; }
 
 		public Transform GetChild(int index) { return children[index]; }
-
-		public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 
 		internal Transform FindActiveChild(string name)
 		{

@@ -6,36 +6,15 @@ namespace UnityEngine
 	{
 		private const float NearClipPlane = 0.3f;
 
-		private bool m_orthographic;
-		private float m_orthographicSize = 5f;
-		private float m_fieldOfView = 60f;
-		private Color m_backgroundColor = new Color(0.19f, 0.3f, 0.47f, 0f);
-
-		public bool orthographic
-		{
-			get { return m_orthographic; }
-			set { m_orthographic = value; }
-		}
+		public bool orthographic { get; set; }
 
 		/// <summary>Half the visible height in world units (orthographic).</summary>
-		public float orthographicSize
-		{
-			get { return m_orthographicSize; }
-			set { m_orthographicSize = value; }
-		}
+		public float orthographicSize { get; set; } = 5f;
 
 		/// <summary>Vertical field of view in degrees (perspective).</summary>
-		public float fieldOfView
-		{
-			get { return m_fieldOfView; }
-			set { m_fieldOfView = value; }
-		}
+		public float fieldOfView { get; set; } = 60f;
 
-		public Color backgroundColor
-		{
-			get { return m_backgroundColor; }
-			set { m_backgroundColor = value; }
-		}
+		public Color backgroundColor { get; set; } = new Color(0.19f, 0.3f, 0.47f, 0f);
 
 		private float aspect
 		{
@@ -45,7 +24,7 @@ namespace UnityEngine
 		/// <summary>Half extents of the view at distance z (camera space).</summary>
 		private Vector2 HalfSize(float z)
 		{
-			float hh = m_orthographic ? m_orthographicSize : z * Mathf.Tan(m_fieldOfView * 0.5f * Mathf.Deg2Rad);
+			float hh = orthographic ? orthographicSize : z * Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
 			return new Vector2(hh * aspect, hh);
 		}
 
@@ -67,7 +46,7 @@ namespace UnityEngine
 		public Ray ScreenPointToRay(Vector3 position)
 		{
 			Vector3 origin = ScreenToWorldPoint(new Vector3(position.x, position.y, NearClipPlane));
-			Vector3 dir = m_orthographic ? transform.rotation * Vector3.forward : origin - transform.position;
+			Vector3 dir = orthographic ? transform.rotation * Vector3.forward : origin - transform.position;
 			return new Ray(origin, dir);
 		}
 	}

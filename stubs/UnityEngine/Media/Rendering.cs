@@ -14,18 +14,11 @@ namespace UnityEngine
 
 	public class Texture : Object
 	{
-		public int width;
-		public int height;
 	}
 
+	/// <summary>A blank placeholder.</summary>
 	public class Texture2D : Texture
 	{
-		/// <summary>A blank placeholder of the given size.</summary>
-		public Texture2D(int width, int height)
-		{
-			this.width = width;
-			this.height = height;
-		}
 	}
 
 	public class Material : Object

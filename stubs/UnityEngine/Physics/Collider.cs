@@ -6,28 +6,11 @@ namespace UnityEngine
 {
 	public abstract class Collider : Component
 	{
-		private bool m_enabled = true;
-		private bool m_isTrigger;
-		private PhysicMaterial m_material;
-
-		public bool enabled
-		{
-			get { return m_enabled; }
-			set { m_enabled = value; }
-		}
-
-		public bool isTrigger
-		{
-			get { return m_isTrigger; }
-			set { m_isTrigger = value; }
-		}
+		public bool enabled { get; set; } = true;
+		public bool isTrigger { get; set; }
 
 		/// <summary>A plain holder: contacts have no friction.</summary>
-		public PhysicMaterial material
-		{
-			get { return m_material; }
-			set { m_material = value; }
-		}
+		public PhysicMaterial material { get; set; }
 
 		/// <summary>The Rigidbody on this object or the nearest parent that has one.</summary>
 		internal Rigidbody attachedRigidbody
@@ -62,7 +45,7 @@ namespace UnityEngine
 		internal abstract bool SphereContact(Vector3 c, float r, float skin, out Vector3 point, out Vector3 normal, out float depth);
 
 		/// <summary>Nearest hit of the ray (unit dir) within maxDistance.</summary>
-		internal abstract bool Raycast(Vector3 origin, Vector3 dir, float maxDistance, out float distance, out Vector3 normal);
+		internal abstract bool Raycast(Vector3 origin, Vector3 dir, float maxDistance, out float distance);
 
 		/// <summary>Length of the matrix's largest axis (the scale applied to a radius).</summary>
 		internal static float MaxScale(Matrix4x4 m)
@@ -76,26 +59,15 @@ namespace UnityEngine
 
 	public class SphereCollider : Collider
 	{
-		private float m_radius = 0.5f;
-		private Vector3 m_center;
-
-		public float radius
-		{
-			get { return m_radius; }
-			set { m_radius = value; }
-		}
+		public float radius { get; set; } = 0.5f;
 
 		/// <summary>Local offset of the sphere from its object.</summary>
-		public Vector3 center
-		{
-			get { return m_center; }
-			set { m_center = value; }
-		}
+		public Vector3 center { get; set; }
 
 		internal void World(Matrix4x4 m, out Vector3 c, out float r)
 		{
-			c = m.MultiplyPoint3x4(m_center);
-			r = m_radius * MaxScale(m);
+			c = m.MultiplyPoint3x4(center);
+			r = radius * MaxScale(m);
 		}
 
 		internal override Bounds ComputeBounds(Matrix4x4 m)
@@ -119,7 +91,7 @@ namespace UnityEngine
 			return depth > -skin;
 		}
 
-		internal override bool Raycast(Vector3 o, Vector3 dir, float maxDistance, out float distance, out Vector3 normal)
+		internal override bool Raycast(Vector3 o, Vector3 dir, float maxDistance, out float distance)
 		{
 			Vector3 c;
 			float r;
@@ -129,7 +101,6 @@ namespace UnityEngine
 			float q = oc.sqrMagnitude - r * r;
 			float disc = b * b - q;
 			distance = 0f;
-			normal = Vector3.zero;
 			if (disc < 0f)
 			{
 				return false;
@@ -142,36 +113,23 @@ namespace UnityEngine
 				return false;
 			}
 			distance = t;
-			normal = (o + dir * t - c).normalized;
 			return true;
 		}
 	}
 
 	public class BoxCollider : Collider
 	{
-		private Vector3 m_size = Vector3.one;
-		private Vector3 m_center;
-
-		public Vector3 size
-		{
-			get { return m_size; }
-			set { m_size = value; }
-		}
-
-		public Vector3 center
-		{
-			get { return m_center; }
-			set { m_center = value; }
-		}
+		public Vector3 size { get; set; } = Vector3.one;
+		public Vector3 center { get; set; }
 
 		internal override Bounds ComputeBounds(Matrix4x4 m)
 		{
-			Vector3 h = m_size * 0.5f;
+			Vector3 h = size * 0.5f;
 			Vector3 e = new Vector3(
 				Math.Abs(m.m00) * h.x + Math.Abs(m.m01) * h.y + Math.Abs(m.m02) * h.z,
 				Math.Abs(m.m10) * h.x + Math.Abs(m.m11) * h.y + Math.Abs(m.m12) * h.z,
 				Math.Abs(m.m20) * h.x + Math.Abs(m.m21) * h.y + Math.Abs(m.m22) * h.z);
-			return new Bounds(m.MultiplyPoint3x4(m_center), e * 2f);
+			return new Bounds(m.MultiplyPoint3x4(center), e * 2f);
 		}
 
 		/// <summary>World normal of the face across local axis k (sign s).</summary>
@@ -185,7 +143,7 @@ namespace UnityEngine
 			Matrix4x4 m = transform.localToWorldMatrix;
 			Matrix4x4 inv = m.inverse;
 			Vector3 l = inv.MultiplyPoint3x4(c);
-			Vector3 lo = m_center - m_size * 0.5f, hi = m_center + m_size * 0.5f;
+			Vector3 lo = center - size * 0.5f, hi = center + size * 0.5f;
 			Vector3 q = new Vector3(Mathf.Clamp(l.x, lo.x, hi.x), Mathf.Clamp(l.y, lo.y, hi.y), Mathf.Clamp(l.z, lo.z, hi.z));
 			if (q != l)
 			{
@@ -220,17 +178,15 @@ namespace UnityEngine
 			return true;
 		}
 
-		internal override bool Raycast(Vector3 o, Vector3 dir, float maxDistance, out float distance, out Vector3 normal)
+		internal override bool Raycast(Vector3 o, Vector3 dir, float maxDistance, out float distance)
 		{
 			Matrix4x4 inv = transform.localToWorldMatrix.inverse;
 			Vector3 lo3 = inv.MultiplyPoint3x4(o);
 			Vector3 ld = inv.MultiplyVector(dir);
-			Vector3 bmin = m_center - m_size * 0.5f, bmax = m_center + m_size * 0.5f;
+			Vector3 bmin = center - size * 0.5f, bmax = center + size * 0.5f;
 			float tmin = 0f, tmax = maxDistance;
 			int axis = -1;
-			float sign = 1f;
 			distance = 0f;
-			normal = Vector3.zero;
 			for (int k = 0; k < 3; k++)
 			{
 				if (Math.Abs(ld[k]) < 1e-12f)
@@ -243,17 +199,14 @@ namespace UnityEngine
 				}
 				float t1 = (bmin[k] - lo3[k]) / ld[k];
 				float t2 = (bmax[k] - lo3[k]) / ld[k];
-				float s = -1f;
 				if (t1 > t2)
 				{
 					float t = t1; t1 = t2; t2 = t;
-					s = 1f;
 				}
 				if (t1 > tmin)
 				{
 					tmin = t1;
 					axis = k;
-					sign = s;
 				}
 				tmax = Math.Min(tmax, t2);
 				if (tmin > tmax)
@@ -267,7 +220,6 @@ namespace UnityEngine
 				return false;
 			}
 			distance = tmin;
-			normal = FaceNormal(inv, axis, sign);
 			return true;
 		}
 	}
@@ -276,8 +228,6 @@ namespace UnityEngine
 	public class MeshCollider : Collider
 	{
 		private const int BinCount = 64;
-
-		private Mesh m_sharedMesh;
 
 		[NonSerialized] private Mesh cacheMesh;
 		[NonSerialized] private int cacheVersion;
@@ -294,15 +244,11 @@ namespace UnityEngine
 
 		private static readonly List<int> candidates = new List<int>();
 
-		public Mesh sharedMesh
-		{
-			get { return m_sharedMesh; }
-			set { m_sharedMesh = value; }
-		}
+		public Mesh sharedMesh { get; set; }
 
 		private bool Prepare(Matrix4x4 m)
 		{
-			Mesh mesh = m_sharedMesh;
+			Mesh mesh = sharedMesh;
 			if (mesh == null || mesh.RawTriangles.Length < 3)
 			{
 				return false;
@@ -438,10 +384,9 @@ namespace UnityEngine
 			return found;
 		}
 
-		internal override bool Raycast(Vector3 o, Vector3 dir, float maxDistance, out float distance, out Vector3 normal)
+		internal override bool Raycast(Vector3 o, Vector3 dir, float maxDistance, out float distance)
 		{
 			distance = 0f;
-			normal = Vector3.zero;
 			if (!Prepare(transform.localToWorldMatrix))
 			{
 				return false;
@@ -497,8 +442,6 @@ namespace UnityEngine
 				if (dist >= 0f && dist <= maxDistance && dist < best)
 				{
 					best = dist;
-					Vector3 n = Vector3.Cross(e1, e2).normalized;
-					normal = Vector3.Dot(n, dir) > 0f ? -n : n;
 				}
 			}
 			if (best == float.MaxValue)

@@ -29,13 +29,7 @@ namespace UnityEngine
 	public struct RaycastHit
 	{
 		internal Vector3 m_point;
-		internal Vector3 m_normal;
-		internal float m_distance;
-		internal Collider m_collider;
 
 		public Vector3 point { get { return m_point; } }
-		public Vector3 normal { get { return m_normal; } }
-		public float distance { get { return m_distance; } }
-		public Collider collider { get { return m_collider; } }
 	}
 }

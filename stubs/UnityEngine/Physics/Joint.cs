@@ -15,8 +15,6 @@ namespace UnityEngine
 
 	public class Joint : Component
 	{
-		private Rigidbody m_connectedBody;
-
 		/// <summary>Pose of this body in the frame of the connected body (or the world), taken at the first step.</summary>
 		[System.NonSerialized]
 		internal bool anchored;
@@ -27,11 +25,7 @@ namespace UnityEngine
 		[System.NonSerialized]
 		internal Quaternion relativeRotation;
 
-		public Rigidbody connectedBody
-		{
-			get { return m_connectedBody; }
-			set { m_connectedBody = value; }
-		}
+		public Rigidbody connectedBody { get; set; }
 	}
 
 	/// <summary>Holds the body of its object at a fixed pose relative to connectedBody (or to the world when none).</summary>

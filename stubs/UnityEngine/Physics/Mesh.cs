@@ -1,7 +1,7 @@
 // Plain stand-in of the game engine's scripting API (not the engine): triangle meshes and their holders.
 namespace UnityEngine
 {
-	/// <summary>Arrays are copied in and out, as in the engine; setting triangles recomputes bounds.</summary>
+	/// <summary>Arrays are copied in and out, as in the engine.</summary>
 	public sealed class Mesh : Object
 	{
 		private Vector3[] m_vertices = new Vector3[0];
@@ -9,7 +9,6 @@ namespace UnityEngine
 		private Vector3[] m_normals = new Vector3[0];
 		private Vector2[] m_uv = new Vector2[0];
 		private Vector4[] m_tangents = new Vector4[0];
-		private Bounds m_bounds;
 
 		/// <summary>Raised on every change of vertices or triangles; mesh colliders rebuild their world triangles on it.</summary>
 		[System.NonSerialized]
@@ -24,7 +23,7 @@ namespace UnityEngine
 		public int[] triangles
 		{
 			get { return (int[])m_triangles.Clone(); }
-			set { m_triangles = value != null ? (int[])value.Clone() : new int[0]; version++; RecalculateBounds(); }
+			set { m_triangles = value != null ? (int[])value.Clone() : new int[0]; version++; }
 		}
 
 		public Vector3[] normals
@@ -45,16 +44,6 @@ namespace UnityEngine
 			set { m_tangents = value != null ? (Vector4[])value.Clone() : new Vector4[0]; }
 		}
 
-		public int vertexCount
-		{
-			get { return m_vertices.Length; }
-		}
-
-		public Bounds bounds
-		{
-			get { return m_bounds; }
-		}
-
 		internal Vector3[] RawVertices
 		{
 			get { return m_vertices; }
@@ -72,24 +61,12 @@ namespace UnityEngine
 			m_normals = new Vector3[0];
 			m_uv = new Vector2[0];
 			m_tangents = new Vector4[0];
-			m_bounds = new Bounds();
 			version++;
 		}
 
+		/// <summary>Headless nothing reads a mesh's bounds (mesh colliders keep their own box).</summary>
 		public void RecalculateBounds()
 		{
-			if (m_vertices.Length == 0)
-			{
-				m_bounds = new Bounds();
-				return;
-			}
-			Vector3 lo = m_vertices[0], hi = m_vertices[0];
-			for (int i = 1; i < m_vertices.Length; i++)
-			{
-				lo = Vector3.Min(lo, m_vertices[i]);
-				hi = Vector3.Max(hi, m_vertices[i]);
-			}
-			m_bounds.SetMinMax(lo, hi);
 		}
 	}
 
@@ -102,25 +79,19 @@ namespace UnityEngine
 	/// <summary>mesh and sharedMesh are the same mesh here (mesh creates an empty one when there is none).</summary>
 	public sealed class MeshFilter : Component
 	{
-		private Mesh m_mesh;
-
-		public Mesh sharedMesh
-		{
-			get { return m_mesh; }
-			set { m_mesh = value; }
-		}
+		public Mesh sharedMesh { get; set; }
 
 		public Mesh mesh
 		{
 			get
 			{
-				if (m_mesh == null)
+				if (sharedMesh == null)
 				{
-					m_mesh = new Mesh();
+					sharedMesh = new Mesh();
 				}
-				return m_mesh;
+				return sharedMesh;
 			}
-			set { m_mesh = value; }
+			set { sharedMesh = value; }
 		}
 	}
 }

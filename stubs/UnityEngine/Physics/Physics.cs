@@ -62,15 +62,11 @@ namespace UnityEngine
 					continue;
 				}
 				float d;
-				Vector3 n;
-				if (c.Raycast(ray.origin, ray.direction, best, out d, out n) && (!found || d < best))
+				if (c.Raycast(ray.origin, ray.direction, best, out d) && (!found || d < best))
 				{
 					found = true;
 					best = d;
 					hitInfo.m_point = ray.GetPoint(d);
-					hitInfo.m_normal = n;
-					hitInfo.m_distance = d;
-					hitInfo.m_collider = c;
 				}
 			}
 			return found;
@@ -310,11 +306,11 @@ namespace UnityEngine
 		private static void Send(Collider c, string message, object arg)
 		{
 			GameObject go = c.gameObject;
-			Engine.SendMessage(go, message, arg);
+			Engine.Send(go, message, arg);
 			Rigidbody rb = c.attachedRigidbody;
 			if (rb != null && rb.gameObject != go)
 			{
-				Engine.SendMessage(rb.gameObject, message, arg);
+				Engine.Send(rb.gameObject, message, arg);
 			}
 		}
 
