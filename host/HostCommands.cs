@@ -16,7 +16,7 @@ public class HostCommands
 		"  swipe <x1> <y1> <x2> <y2>     a quick swipe (0.13 s) from one screen point to another\n" +
 		"  key <KeyCode>                 press and release a key (e.g. P, Escape)\n" +
 		"  run <seconds>                 run the game for that long\n" +
-		"  show <object name or path>    active state, position, components, children, texts and sprites under it\n" +
+		"  show <object name or path>    active state, position, components, children, texts, sprites, sounds and colors under it\n" +
 		"  set <object> <Component>.<field>[.<field>] <value>   an inspector value (bool, number, text, enum)\n" +
 		"  load <scene>                  Application.LoadLevel (Mainmenu, StoryLevel01..04, EndlessLevel, StoryEndscreen, LevelEditor)\n" +
 		"  quit                          OnApplicationQuit (saves the game), then exit\n" +
@@ -261,29 +261,36 @@ public class HostCommands
 		{
 			return "no component \"" + names[0] + "\" on \"" + objectName + "\"\n";
 		}
-		object target = component;
+		object[] targets = new object[names.Length];
+		System.Reflection.FieldInfo[] fields = new System.Reflection.FieldInfo[names.Length];
+		targets[1] = component;
 		for(int i = 1; i < names.Length; i++)
 		{
-			System.Reflection.FieldInfo field = target == null ? null : target.GetType().GetField(names[i],
+			fields[i] = targets[i] == null ? null : targets[i].GetType().GetField(names[i],
 				System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
-			if(field == null)
+			if(fields[i] == null)
 			{
 				return "no field \"" + names[i] + "\" in " + fieldPath + "\n";
 			}
 			if(i < names.Length - 1)
 			{
-				target = field.GetValue(target);
+				targets[i + 1] = fields[i].GetValue(targets[i]);
 				continue;
 			}
 			try
 			{
-				field.SetValue(target, field.FieldType.IsEnum ? System.Enum.Parse(field.FieldType, value, true)
-					: System.Convert.ChangeType(value, field.FieldType, CultureInfo.InvariantCulture));
+				fields[i].SetValue(targets[i], fields[i].FieldType.IsEnum ? System.Enum.Parse(fields[i].FieldType, value, true)
+					: System.Convert.ChangeType(value, fields[i].FieldType, CultureInfo.InvariantCulture));
 			}
 			catch(System.Exception)
 			{
-				return "\"" + value + "\" is no " + field.FieldType.Name + "\n";
+				return "\"" + value + "\" is no " + fields[i].FieldType.Name + "\n";
 			}
+		}
+		// a struct on the way was changed as a boxed copy: each is written back into the field that holds it
+		for(int i = names.Length - 2; i >= 1; i--)
+		{
+			fields[i].SetValue(targets[i], targets[i + 1]);
 		}
 		return fieldPath + " = " + value + "\n";
 	}
@@ -322,7 +329,7 @@ public class HostCommands
 
 	/// <summary>
 	/// The object's path, active state, position (scale, velocity), components and children, then
-	/// every object under it that shows a text, a sprite or a texture.
+	/// every object under it that shows a text, a sprite, a texture, a sound, a light, a background or a material color.
 	/// </summary>
 	public static string Show(GameObject go)
 	{
@@ -384,9 +391,34 @@ public class HostCommands
 			text.Append("  ").Append(where).Append(state).Append(": texture ").Append(texture.material.mainTexture.name).Append('\n');
 		}
 		GUITexture guiTexture = go.GetComponent<GUITexture>();
-		if(guiTexture != null && guiTexture.texture != null)
+		if(guiTexture != null)
 		{
-			text.Append("  ").Append(where).Append(state).Append(": texture ").Append(guiTexture.texture.name).Append('\n');
+			text.Append("  ").Append(where).Append(state).Append(": texture ").Append(guiTexture.texture != null ? guiTexture.texture.name : "none").Append(guiTexture.enabled ? " shown" : " hidden").Append('\n');
+		}
+		GUIText guiText = go.GetComponent<GUIText>();
+		if(guiText != null)
+		{
+			text.Append("  ").Append(where).Append(state).Append(": text \"").Append((guiText.text ?? string.Empty).Replace("\n", "\\n")).Append("\"\n");
+		}
+		AudioSource audio = go.GetComponent<AudioSource>();
+		if(audio != null)
+		{
+			text.Append("  ").Append(where).Append(state).Append(": audio ").Append(audio.clip != null ? audio.clip.name : "none").Append(audio.isPlaying ? " playing" : " stopped").Append(audio.mute ? ", muted" : string.Empty).Append('\n');
+		}
+		Light light = go.GetComponent<Light>();
+		if(light != null)
+		{
+			text.Append("  ").Append(where).Append(state).Append(": light color ").Append(light.color).Append('\n');
+		}
+		Camera camera = go.GetComponent<Camera>();
+		if(camera != null)
+		{
+			text.Append("  ").Append(where).Append(state).Append(": background color ").Append(camera.backgroundColor).Append('\n');
+		}
+		Renderer renderer = go.GetComponent<Renderer>();
+		if(renderer != null && renderer.sharedMaterial != null)
+		{
+			text.Append("  ").Append(where).Append(state).Append(": material color ").Append(renderer.sharedMaterial.color).Append('\n');
 		}
 		for(int i = 0; i < go.transform.childCount; i++)
 		{

@@ -307,6 +307,7 @@ public static partial class Scenes
 		root.AddComponent<PlattformResolution>();
 		root.AddComponent<FlurryConfigurator>();
 		root.AddComponent<AppoxeeManager>();
+		root.AddComponent<AppoxeeService>();
 	}
 
 	static LanguageFlagAssigner.Flag Flag(SystemLanguage language, string spriteName)

@@ -198,6 +198,7 @@ public class MenuJobs
 		GameCenterStart.Instance.ReportScore(12345);
 		GameCenterService.LocalPlayerName = "Rival";
 		GameCenterStart.Instance.ReportScore(99);
+		g.Restart();
 		g.Click("More (Button)");
 		g.Run(0.5f);
 		g.Click("Leaderboard (Button)");
@@ -272,23 +273,13 @@ public class MenuJobs
 		Assert.Equal(1, g.Count("[log] FlurryBinding.startSession(YOUR_FLURRY_API_KEY)"));
 		Assert.Equal(1, g.Count("[log] FlurryBinding.setSessionReportsOnPauseEnabled(True)"));
 		Assert.Equal("push_off", Find("Push (Button)/Background (Sprite)").GetComponent<UISprite>().spriteName);
-		Find("Push (Button)").GetComponent<AppoxeeButton>().SetMailCount(3);
-		Assert.Equal("push_mail", Find("Push (Button)/Background (Sprite)").GetComponent<UISprite>().spriteName);
-		MessageBoxProbe probe = Get<AppoxeeManager>().gameObject.AddComponent<MessageBoxProbe>();
+		HostCommands.Set("Hillride (Persistent)", "AppoxeeService.unreadMessages", "2");
 		g.Click("More (Button)");
 		g.Run(0.5f);
+		Assert.Equal("push_mail", Find("Push (Button)/Background (Sprite)").GetComponent<UISprite>().spriteName);
 		g.Click("Push (Button)");
-		Assert.Equal(1, probe.opened);
-	}
-
-	public class MessageBoxProbe : MonoBehaviour
-	{
-		public int opened;
-
-		void OpenAppoxeeMsgBox()
-		{
-			opened++;
-		}
+		Assert.Equal(1, g.Count("[log] Appoxee message box opened with 2 messages"));
+		Assert.Equal("push_off", Find("Push (Button)/Background (Sprite)").GetComponent<UISprite>().spriteName);
 	}
 
 	internal static void OpenOptions(Game g)

@@ -69,6 +69,9 @@ namespace UnityEngine
 				own = false;
 			}
 		}
+
+		/// <summary>The material as assigned, without making a copy.</summary>
+		public Material sharedMaterial { get { return assigned; } }
 	}
 
 	public class MeshRenderer : Renderer
