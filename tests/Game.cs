@@ -46,6 +46,8 @@ public sealed class Game : IDisposable
 	public void Restart()
 	{
 		Host = HostCommands.Start(Data, platform, device, language, Debug, frameStep);
+		// the host seeds the random numbers from the clock; the tests' runs repeat with a fixed seed
+		UnityEngine.Random.seed = 0;
 		Step();
 	}
 

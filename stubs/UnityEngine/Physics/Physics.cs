@@ -46,7 +46,7 @@ namespace UnityEngine
 		{
 			contacts.Clear();
 			triggerPairs.Clear();
-			Random.seed = 0;
+			Random.seed = System.Environment.TickCount;
 		}
 
 		/// <summary>Nearest hit on the colliders of the mask's layers (triggers included, as in the engine).</summary>
