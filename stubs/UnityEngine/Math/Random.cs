@@ -1,11 +1,10 @@
-// Plain stand-in of the game engine's scripting API (not the engine): random numbers seeded from the clock
-// at start, as the engine seeds them anew each start; a set seed gives a fixed sequence.
+// Plain stand-in of the game engine's scripting API (not the engine): seedable, deterministic random numbers.
 namespace UnityEngine
 {
 	public static class Random
 	{
-		private static int currentSeed = System.Environment.TickCount;
-		private static System.Random rng = new System.Random(currentSeed);
+		private static System.Random rng = new System.Random(0);
+		private static int currentSeed;
 
 		public static int seed
 		{
