@@ -18,7 +18,12 @@ public class Achievmentmenu : MonoBehaviour
 
 	void Start()
 	{
-		CreateItems();
+		if(!itemsAreCreated)
+		{
+			CreateItems();
+		}
+		
+		UpdateItemStates();
 	}
 	
 	/// <summary>

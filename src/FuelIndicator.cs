@@ -59,6 +59,7 @@ public class FuelIndicator : MonoBehaviour
 	{
 		this.totalTime = totalTime;
 		this.currentTime = totalTime;
+		this.updateGraphics = true;
 		
 		UpdateGraphics();
 		

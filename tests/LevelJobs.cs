@@ -69,6 +69,7 @@ public class LevelJobs
 
 		g.RunUntil(() => Get<HighscoreHandler>().highscore.GetLevelNumber() == 2, 20, "level 2");
 		Assert.Equal(1.0f, Fuel());
+		Assert.Equal(1.0f, Find("Fuel (Indicator)/Bar").transform.localScale.x);
 		Assert.InRange(Find("Character (Main)").transform.position.x, 0, 60);
 		Assert.False(Active("Levelscore/Panel"));
 		g.Run(1.0f);

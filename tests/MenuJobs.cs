@@ -164,6 +164,8 @@ public class MenuJobs
 	public void Job07_AchievementsShownOneAtATimeAndListed()
 	{
 		using Game g = new Game();
+		// the rows filled when the menu is first enabled stay filled after its Start
+		Assert.Equal(LocaHandler.GetText("TID_ach_timeInAir"), Text("Grid/0 - timeInAir/Title (Label)"));
 		HillrideDebugMode.isDebug = true;
 		g.Do("key I");
 		g.Do("key I");
