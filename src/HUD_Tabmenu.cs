@@ -200,22 +200,25 @@ public class HUD_Tabmenu : MonoBehaviour
 	{
 		for(int i=0; i<buttonObjects.Length; i++)
 		{
-			DeactivateMenupoint(buttonObjects[i], true);
+			if(buttonObjects[i] != null)
+			{
+				DeactivateMenupoint(buttonObjects[i], true);
+			}
 		}
 	}
 	
 	/// <summary>
-	/// Index overloads go through the buttons array, which differs from buttonObjects when the
-	/// UIButton sits on a child; lookup then needs the HUD_ButtonIndex on that object.
+	/// Index overloads go through buttonObjects, which differs from the buttons array when the
+	/// UIButton sits on a child, since only those objects hold the HUD_ButtonIndex.
 	/// </summary>
 	public void ActivateMenupoint(int buttonIndex)
 	{
-		ActivateMenupoint(buttons[buttonIndex]);
+		ActivateMenupoint(buttonObjects[buttonIndex]);
 	}
 	
 	public void DeactivateMenupoint(int buttonIndex)
 	{
-		DeactivateMenupoint(buttons[buttonIndex]);
+		DeactivateMenupoint(buttonObjects[buttonIndex]);
 	}
 	
 	private int GetNumberOfActiveMenupoints()
@@ -301,11 +304,18 @@ public class HUD_Tabmenu : MonoBehaviour
 	{
 		for(int i=0; i<buttonObjects.Length; i++)
 		{
-			UIButtonTween[] tweens = buttonObjects[i].GetComponents<UIButtonTween>();
+			if(buttonObjects[i] == null)
+			{
+				continue;
+			}
+			
+			// Collected as in Init: tweens on the button's children, and tweeners below a target
+			// that includes its children.
+			UIButtonTween[] tweens = buttonObjects[i].GetComponentsInChildren<UIButtonTween>();
 			
 			for(int j=0; j<tweens.Length; j++)
 			{
-				if(tweens[j].tweenTarget == tweenObject)
+				if(tweens[j].tweenTarget == tweenObject || (tweens[j].includeChildren && tweenObject.transform.IsChildOf(tweens[j].tweenTarget.transform)))
 				{
 					return GetButtonIndexByObject(buttonObjects[i]);
 				}
@@ -418,6 +428,11 @@ public class HUD_Tabmenu : MonoBehaviour
 		{
 			for(int i=0; i<buttonObjects.Length; i++)
 			{
+				if(buttonObjects[i] == null)
+				{
+					continue;
+				}
+				
 				UIButtonTween[] buttonTween = buttonObjects[i].GetComponents<UIButtonTween>();
 				
 				for(int j=0; j<buttonTween.Length; j++)

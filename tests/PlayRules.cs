@@ -200,6 +200,38 @@ public class MenuRules
 	}
 
 	[Fact]
+	public void TabsOnChildButtonsWithNestedTweenersBesideAnEmptyEntry()
+	{
+		using Game g = new Game();
+		HUD_Tabmenu menu = Tabs(false);
+		// the UIButton and its tween on a child of the entry, the longest tweener below the panel
+		GameObject tab = menu.buttons[0];
+		GameObject child = new GameObject("Button");
+		child.transform.parent = tab.transform;
+		child.AddComponent<UIButton>();
+		UIButtonTween tween = child.AddComponent<UIButtonTween>();
+		tween.tweenTarget = tab.GetComponent<UIButtonTween>().tweenTarget;
+		tween.includeChildren = true;
+		tween.disableWhenFinished = AnimationOrTween.DisableCondition.DisableAfterReverse;
+		tween.enabled = false;
+		Object.DestroyImmediate(tab.GetComponent<UIButtonTween>());
+		Object.DestroyImmediate(tab.GetComponent<UIButton>());
+		UITweener inner = new GameObject("Inner").AddComponent<UITweener>();
+		inner.transform.parent = tween.tweenTarget.transform;
+		inner.duration = 0.5f;
+		inner.enabled = false;
+		menu.buttons[1] = null;
+		g.Step();
+		menu.ActivateMenupoint(0);
+		g.Run(0.8f);
+		Assert.True(Active("Tabs/Panel0"));
+		Assert.Equal(new[] { 0 }, menu.GetSelectedIndices());
+		menu.DeactivateMenupoint(0);
+		g.Run(0.8f);
+		Assert.False(Active("Tabs/Panel0"));
+	}
+
+	[Fact]
 	public void MusicChangesFadeTheOldTrackOut()
 	{
 		using Game g = new Game();

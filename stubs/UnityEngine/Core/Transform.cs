@@ -55,6 +55,13 @@ namespace UnityEngine
 
 		public int childCount { get { return children.Count; } }
 
+		/// <summary>True for the parent itself and every transform below it.</summary>
+		public bool IsChildOf(Transform parent)
+		{
+			for (Transform t = this; t != null; t = t.parentTransform) if (t == parent) return true;
+			return false;
+		}
+
 		public int GetChildCount() { return children.Count; }
 
 		public Transform GetChild(int index) { return children[index]; }
