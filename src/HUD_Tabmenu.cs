@@ -310,8 +310,8 @@ public class HUD_Tabmenu : MonoBehaviour
 			}
 			
 			// Collected as in Init: tweens on the button's children, and tweeners below a target
-			// that includes its children.
-			UIButtonTween[] tweens = buttonObjects[i].GetComponentsInChildren<UIButtonTween>();
+			// that includes its children; the button may be hidden by now.
+			UIButtonTween[] tweens = buttonObjects[i].GetComponentsInChildren<UIButtonTween>(true);
 			
 			for(int j=0; j<tweens.Length; j++)
 			{

@@ -88,9 +88,9 @@ public class IngameFader : MonoBehaviour
         if (!isFading)
 			return;
 		
-		// Dividing by timeScale keeps the fade duration in real seconds while the game is slowed
-		// or paused; timeScale 0 makes this infinite and clamps to an end at once.
-		currentFading += fadeSpeed * Time.deltaTime * (float)alphaFadeDirection * (1f / Time.timeScale);
+		// Dividing by timeScale keeps the fade duration in real seconds while the game is slowed;
+		// at timeScale 0 no game time passes, so the fade steps to its end at once.
+		currentFading += Time.timeScale > 0f ? fadeSpeed * Time.deltaTime * (float)alphaFadeDirection * (1f / Time.timeScale) : (float)alphaFadeDirection;
 		
 		if (currentFading > 1.0)
             currentFading = 1.0f;

@@ -156,8 +156,11 @@ public class LevelJobs
 		Assert.Equal(1.0f, Time.timeScale);
 		Assert.Equal(5.0f, Find("Character (Main)").transform.position.x, 1);
 
+		// a pause that stops the game time while the fade-in runs lets it end
+		g.RunUntil(() => !Get<IngameFader>().FinishedFading, 3, "the fade-in");
 		g.Click("Pause (Button)");
 		g.Run(0.5f);
+		Assert.True(Get<IngameFader>().FinishedFading);
 		g.Click("Mainmenu (Button)");
 		g.RunUntil(() => g.Count("[scene] Mainmenu") == 2, 3, "the main menu");
 		Assert.Equal(1, g.Count("[sound] sfx_Abort"));

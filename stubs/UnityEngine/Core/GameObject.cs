@@ -113,14 +113,16 @@ namespace UnityEngine
 
 		public T[] GetComponentsInChildren<T>() where T : Component { return (T[])Collect(typeof(T), true); }
 
-		/// <summary>Components of a type as an array of that type; with children only from active objects.</summary>
-		Component[] Collect(Type type, bool children)
+		public T[] GetComponentsInChildren<T>(bool includeInactive) where T : Component { return (T[])Collect(typeof(T), true, includeInactive); }
+
+		/// <summary>Components of a type as an array of that type; with children only from active objects, unless includeInactive.</summary>
+		Component[] Collect(Type type, bool children, bool includeInactive = false)
 		{
 			List<Component> found = new List<Component>();
 			IEnumerable<Transform> nodes = children ? ownTransform.Subtree() : new List<Transform> { ownTransform };
 			foreach (Transform t in nodes)
 			{
-				if (children && !t.owner.activeInHierarchy) continue;
+				if (children && !includeInactive && !t.owner.activeInHierarchy) continue;
 				foreach (Component c in t.owner.components)
 				{
 					if (type.IsInstanceOfType(c) && !c.destroyed) found.Add(c);
