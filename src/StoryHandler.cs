@@ -319,8 +319,9 @@ public class StoryHandler : MonoBehaviour {
         isLoading = false;
         async = null;
 
-        // Index 4 is reached only after finishing the last story scenario.
-        if (achievmentHandler != null && currentScenarioIndex >= 4 && storyModeKind != StoryModeKind.endless)
+        // Index 4 is reached only after finishing the last scenario; in story mode that is the
+        // whole story.
+        if (achievmentHandler != null && currentScenarioIndex >= 4 && storyModeKind == StoryModeKind.story)
         {
             achievmentHandler.MarkAchievmentAsDeserved(AchievmentList.Kind.playWholeStoryMode);
         }

@@ -273,7 +273,8 @@ public class LevelJobs
 
 		g.Click("Continue (Button)");
 		g.RunUntil(() => g.Count("[scene] StoryEndscreen") == 1, 3, "the endscreen");
-		Assert.True(Get<AchievmentState>().GetItemStateByKind(AchievmentList.Kind.playWholeStoryMode).done);
+		// one scenario played alone is not the whole story
+		Assert.False(Get<AchievmentState>().GetItemStateByKind(AchievmentList.Kind.playWholeStoryMode).done);
 		Assert.Equal(2, g.Count("[sound] music_mainmenu"));
 		g.Run(6.0f);
 		Assert.Equal(Shown(Get<StoryState>().GetTotalscore()), Text("Score/Value (Label)"));
