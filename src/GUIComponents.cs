@@ -19,8 +19,8 @@ public class GUIComponents : MonoBehaviour
 	{
 		if(fadeInCheck == true)
 		{
-			// Moves from y -0.15 to 0 over about 20 frames at 0.05 per frame. fadeIn does not
-			// reset smooth, so it relies on a finished fade-out having set it to 0.
+			// Moves from y -0.15 to 0 over about 20 frames at 0.05 per frame. fadeIn turns a
+			// running fade-out around from where the field is.
 			trickField.transform.position = Vector3.Lerp(new Vector3(0, -0.15f, 0), new Vector3(0, 0, 0), smooth);
 			smooth += 0.05f;
 			
@@ -58,6 +58,11 @@ public class GUIComponents : MonoBehaviour
 	
 	public void fadeIn()
 	{
+		if(fadeOutCheck == true)
+		{
+			smooth = 1 - smooth;
+		}
+		
 		fadeInCheck = true;
 		fadeOutCheck = false;
 		wait = 0;

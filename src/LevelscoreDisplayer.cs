@@ -43,8 +43,7 @@ public class LevelscoreDisplayer : MonoBehaviour
 	// Use this for initialization
 	void Start() 
 	{
-		// Hides the panel at startup. It assumes a LevelscoreAssigner exists, because a missing
-		// one is only logged, not caught, before panelObject is used.
+		// Hides the panel at startup; without a LevelscoreAssigner there is none to hide.
 		ResetForNewLevel();        
 	}
 	// Update is called once per frame
@@ -58,7 +57,8 @@ public class LevelscoreDisplayer : MonoBehaviour
 	public void ResetForNewLevel()
 	{
 		GetNecessaryVariables();		
-		assigner.panelObject.SetActiveRecursively( false );		
+		if( assigner != null )
+			assigner.panelObject.SetActiveRecursively( false );		
 	}
 	// start the animation
 	public void StartAnimation()
@@ -107,8 +107,10 @@ public class LevelscoreDisplayer : MonoBehaviour
 				}
 			}
 			
-			// Jumps straight to the wait before fade-out, skipping the remaining item steps.
+			// Jumps straight to the wait before fade-out, skipping the remaining item steps; the
+			// wait is measured from the click.
 			currentSequence = 6;
+			sequenceTimer.Restart();
 		}
 	}
 	// statemechine to determine wether to fade-in a panel or add score etc
@@ -140,9 +142,9 @@ public class LevelscoreDisplayer : MonoBehaviour
 					  }					  					  
 					  assigner.panelAniHandler.Stop();
 					  assigner.panelAniHandler.Play( assigner.panelAniNames.fadeIn );					 
-					  // determine the last score item which have a score higher than zero
+					  // determine the last score item which have a score higher than zero, or a bags
+					  // factor higher than one
 					  for( int i=playQueue.Length-1; i>=0; i-- )
-					  if( playQueue[i] != Highscore.ScoreKind.bags )
 					  {
 					      float score = highscoreHandler.highscore.GetLevelscore( playQueue[i] );
 						  Highscore.ScoreKind type = playQueue[i];

@@ -51,7 +51,8 @@ public class ScenarioscoreDisplayer : MonoBehaviour
 	public void ResetForNewScenario()
 	{
 		GetNecessaryVariables();		
-		assigner.panel.SetActiveRecursively( false );		
+		if( assigner != null )
+			assigner.panel.SetActiveRecursively( false );		
 	}
 	// start the animation if it isnt playing already
 	// please use ResetForNewScenario() before
