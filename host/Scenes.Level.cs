@@ -67,9 +67,6 @@ public static partial class Scenes
 
 		CharacterController controller = character.AddComponent<CharacterController>();
 		controller.storyModeDisabled = endless;
-		// damps the vertical speed while the character is held in the air after the ramp (the
-		// default 3 multiplies it by -2 each step)
-		controller.holdInAir.backwardVectorStrength = 0.1f;
 		controller.camera3D = camera3D;
 		controller.camera2D = camera2D;
 		controller.characterModel = model;

@@ -2199,9 +2199,9 @@ public class CharacterController : MonoBehaviour {
 		Vector3 vel = rigidbody.velocity ;
 
 		// X speed approaches speedOnFly at rate hasFlySpeedAfterSec per second. Y speed is damped
-		// and gravity is cancelled for this step.
+		// at rate backwardVectorStrength per second and gravity is cancelled for this step.
 		vel.x += ( holdInAir.speedOnFly - rigidbody.velocity.x) * holdInAir.hasFlySpeedAfterSec * Time.deltaTime ;
-		vel.y -= vel.y * holdInAir.backwardVectorStrength - Physics.gravity.y * Time.deltaTime ;
+		vel.y -= vel.y * holdInAir.backwardVectorStrength * Time.deltaTime + Physics.gravity.y * Time.deltaTime ;
 
 		rigidbody.velocity = vel ;
 

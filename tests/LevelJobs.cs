@@ -436,6 +436,12 @@ public class LevelJobs
 		g.RunUntil(() => g.Count("[sound] sfx_Crash") == 1, 3, "the crash");
 		Assert.Contains(g.Log, line => line.StartsWith("[log] crash because stunt"));
 		Assert.Equal(1, Get<CharacterController>().GetNumberOfCrashes());
+
+		// held in the air after the ramp, the character hovers until the next level
+		Push(g, () => !Get<ScenarioHandler>().PlayerHasControl, 30, "the ramp");
+		g.Run(3.0f);
+		Assert.Equal(1, Get<HighscoreHandler>().highscore.GetLevelNumber());
+		Assert.InRange(body.velocity.y, -0.5f, 0.5f);
 	}
 
 	[Fact]
