@@ -909,6 +909,8 @@ public class CharacterController : MonoBehaviour {
 
 					ani.SetTrigger( ANI_TRIGGER_CRASH );
 					StartCoroutine( CrashParticleAni() ) ;
+
+					++crashCounter;
 				}
 			}
 		}
@@ -1787,6 +1789,9 @@ public class CharacterController : MonoBehaviour {
 		}
 		else if( stateInfo.nameHash == ANI_AIR_IDLE ) { // there is a stunt to be completed, we are back in air idle again
 			AddCompletedStunt( stuntToBeCompleted ) ;			
+			stuntToBeCompleted = Stunts.None ;
+		}
+		else if( stateInfo.nameHash == ANI_CRASH ) { // a crash ends the stunt uncompleted
 			stuntToBeCompleted = Stunts.None ;
 		}
 	}

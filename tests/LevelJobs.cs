@@ -436,6 +436,9 @@ public class LevelJobs
 		g.RunUntil(() => g.Count("[sound] sfx_Crash") == 1, 3, "the crash");
 		Assert.Contains(g.Log, line => line.StartsWith("[log] crash because stunt"));
 		Assert.Equal(1, Get<CharacterController>().GetNumberOfCrashes());
+		// the crashed stunt is not credited in the flights over the next bumps
+		Push(g, () => body.transform.position.x > 700, 20, "the bumps");
+		Assert.Equal(1, g.Count("[log] ShowCompletedStuntName"));
 
 		// held in the air after the ramp, the character hovers until the next level
 		Push(g, () => !Get<ScenarioHandler>().PlayerHasControl, 30, "the ramp");
