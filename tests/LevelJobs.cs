@@ -101,6 +101,8 @@ public class LevelJobs
 		Assert.Single(Global.GetChilds(Find("Souvenir (Main)")));
 		Assert.NotEmpty(Global.GetChilds(Find("Coins (Main)")));
 		Assert.Equal(2, Global.GetChilds(Find("Kanister (Main)")).Length);
+		float canOffset = Get<EndlessModeTerrainBuilder>().levelObjectSettings.kanisterSettings.yOffset;
+		Assert.All(Global.GetChilds(Find("Kanister (Main)")), can => Assert.InRange(can.transform.position.y - terrain.GetHillHeightOnPosition(can.transform.position), canOffset - 0.2f, canOffset + 0.2f));
 		// set onto the new ground half a radius above it
 		Assert.Equal(0.5f, Find("Character (Main)").transform.position.y - terrain.GetHillHeightOnPosition(new Vector3(5, 0, 0)), 3);
 	}
@@ -429,6 +431,7 @@ public class LevelJobs
 		g.RunUntil(() => g.Count("[log] FinishStuntsCombo") > landings, 8, "the landing");
 		g.Step();
 		Assert.Equal(score + 120 + 10 * (g.Count("[sound] sfx_Coin") - coins), RunningScore());
+		Assert.Contains(Engine.GameObjects(), go => go.name == "LandingParticles(Clone)");
 
 		// a stunt that does not end before the ground is a crash
 		Push(g, () => body.transform.position.x > 320, 20, "the next crest");

@@ -330,5 +330,7 @@ public class CharacterRules
 		float speed = character.rigidbody.velocity.magnitude;
 		g.Step();
 		Assert.True(character.rigidbody.velocity.magnitude < speed);
+		// braked below the fade speed in the next jam, the model sways between the cars
+		LevelJobs.Push(g, () => Find("Character (Receiver)").transform.forward.x > 0.2f, 30, "the sway");
 	}
 }
