@@ -15,8 +15,9 @@ public class SplineUtil {
 
 	static public int WrapIndex(int idx, int len) {
 		if (idx < 0) {
-			// The remainder keeps the sign of idx, so len is added to it. With len 5, -2 gives 3.
-			idx = len + (idx % len);
+			// The remainder keeps the sign of idx, so len is added to it, and a remainder of 0
+			// wraps back to 0. With len 5, -2 gives 3 and -5 gives 0.
+			idx = (len + (idx % len)) % len;
 		} else if (idx >= (len - 1)) {
 			idx = idx % len;
 		}

@@ -82,6 +82,7 @@ public class SplineRules
 		Assert.Equal(0, SplineUtil.ClampIndex(-2, 5));
 		Assert.Equal(4, SplineUtil.ClampIndex(9, 5));
 		Assert.Equal(3, SplineUtil.WrapIndex(-2, 5));
+		Assert.Equal(0, SplineUtil.WrapIndex(-5, 5));
 		Assert.Equal(1, SplineUtil.WrapIndex(6, 5));
 		Assert.Equal(2, SplineUtil.WrapIndex(2, 5));
 	}
