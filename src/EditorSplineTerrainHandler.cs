@@ -178,8 +178,8 @@ public class EditorSplineTerrainHandler : MonoBehaviour
 				newTopPathPoint.zeroHeight = originalSurfacePoint.zeroHeight;
 				newTopPathPoint.point = new Vector2(originalSurfacePoint.point.x, 0);
 				// Surface point x is local to the part, so startPosition.x is added to look up the
-				// world x on the rastered spline.
-				newTopPathPoint.point.y = GetPositionOnRasteredSplinemap(newTp.terrainInfo.startPosition.x + newTopPathPoint.point.x, ref isOutOfRange).y;
+				// world x on the rastered spline, and startPosition.y is taken off its world height.
+				newTopPathPoint.point.y = GetPositionOnRasteredSplinemap(newTp.terrainInfo.startPosition.x + newTopPathPoint.point.x, ref isOutOfRange).y - newTp.terrainInfo.startPosition.y;
 				if (isOutOfRange) {
 					// Points beyond the spline's last sample keep their original height.
 					newTopPathPoint.point.y = originalSurfacePoint.point.y;	//if nothing could be approximated, use old value
@@ -465,7 +465,9 @@ public class EditorSplineTerrainHandler : MonoBehaviour
 			InitComponents();
 			RasterizeSplinemap();
 			GenerateSplineTerrain();
-			CreateSplineTerrainInScene();
+			if (generator != null) {
+				CreateSplineTerrainInScene();
+			}
 			organize.generateSplineTerrain = false;			
 		}
 		//remove generated terrain
