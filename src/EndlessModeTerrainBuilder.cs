@@ -470,6 +470,8 @@ public class EndlessModeTerrainBuilder : MonoBehaviour {
 				}
 			}
 		}
+		Destroy(mesh);
+		Destroy(meshCollider);
 		
 		/// set posY-offset
 		goRoot.transform.localPosition = levelObjectSettings.levelDecoOffset;
@@ -748,9 +750,11 @@ public class EndlessModeTerrainBuilder : MonoBehaviour {
 		int firstPointInterval = -1;
 		int secondPointInterval = -1;
 		float posXOnFirstPointInterval = -1;
-		for (int i = 0; i < terrainPart.terrainInfo.surfacepoints.Count; i++){
+		// The first surface point at or past posX, or else the second-to-last one, so that a next
+		// point exists.
+		for (int i = 0; i < terrainPart.terrainInfo.surfacepoints.Count - 1; i++){
 			float curPosX = terrainPart.terrainInfo.surfacepoints[i].point.x + startPosX;
-			if (curPosX >= posX){
+			if (curPosX >= posX || i == terrainPart.terrainInfo.surfacepoints.Count - 2){
 				firstPointInterval = i;
 				posXOnFirstPointInterval = curPosX;
 				secondPointInterval = i + 1;
