@@ -909,6 +909,8 @@ public class CharacterController : MonoBehaviour {
 
 					ani.SetTrigger( ANI_TRIGGER_CRASH );
 					StartCoroutine( CrashParticleAni() ) ;
+
+					++crashCounter;
 				}
 			}
 		}
@@ -1789,6 +1791,9 @@ public class CharacterController : MonoBehaviour {
 			AddCompletedStunt( stuntToBeCompleted ) ;			
 			stuntToBeCompleted = Stunts.None ;
 		}
+		else if( stateInfo.nameHash == ANI_CRASH ) { // a crash ends the stunt uncompleted
+			stuntToBeCompleted = Stunts.None ;
+		}
 	}
 	
 	private void ResetStuntTapData() {
@@ -2199,9 +2204,9 @@ public class CharacterController : MonoBehaviour {
 		Vector3 vel = rigidbody.velocity ;
 
 		// X speed approaches speedOnFly at rate hasFlySpeedAfterSec per second. Y speed is damped
-		// and gravity is cancelled for this step.
+		// at rate backwardVectorStrength per second and gravity is cancelled for this step.
 		vel.x += ( holdInAir.speedOnFly - rigidbody.velocity.x) * holdInAir.hasFlySpeedAfterSec * Time.deltaTime ;
-		vel.y -= vel.y * holdInAir.backwardVectorStrength - Physics.gravity.y * Time.deltaTime ;
+		vel.y -= vel.y * holdInAir.backwardVectorStrength * Time.deltaTime + Physics.gravity.y * Time.deltaTime ;
 
 		rigidbody.velocity = vel ;
 

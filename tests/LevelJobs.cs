@@ -102,6 +102,8 @@ public class LevelJobs
 		Assert.Single(Global.GetChilds(Find("Souvenir (Main)")));
 		Assert.NotEmpty(Global.GetChilds(Find("Coins (Main)")));
 		Assert.Equal(2, Global.GetChilds(Find("Kanister (Main)")).Length);
+		float canOffset = Get<EndlessModeTerrainBuilder>().levelObjectSettings.kanisterSettings.yOffset;
+		Assert.All(Global.GetChilds(Find("Kanister (Main)")), can => Assert.InRange(can.transform.position.y - terrain.GetHillHeightOnPosition(can.transform.position), canOffset - 0.2f, canOffset + 0.2f));
 		// set onto the new ground half a radius above it
 		Assert.Equal(0.5f, Find("Character (Main)").transform.position.y - terrain.GetHillHeightOnPosition(new Vector3(5, 0, 0)), 3);
 	}
@@ -434,6 +436,7 @@ public class LevelJobs
 		g.RunUntil(() => g.Count("[log] FinishStuntsCombo") > landings, 8, "the landing");
 		g.Step();
 		Assert.Equal(score + 120 + 10 * (g.Count("[sound] sfx_Coin") - coins), RunningScore());
+		Assert.Contains(Engine.GameObjects(), go => go.name == "LandingParticles(Clone)");
 
 		// a stunt that does not end before the ground is a crash
 		Push(g, () => body.transform.position.x > 320, 20, "the next crest");
@@ -441,6 +444,15 @@ public class LevelJobs
 		g.RunUntil(() => g.Count("[sound] sfx_Crash") == 1, 3, "the crash");
 		Assert.Contains(g.Log, line => line.StartsWith("[log] crash because stunt"));
 		Assert.Equal(1, Get<CharacterController>().GetNumberOfCrashes());
+		// the crashed stunt is not credited in the flights over the next bumps
+		Push(g, () => body.transform.position.x > 700, 20, "the bumps");
+		Assert.Equal(1, g.Count("[log] ShowCompletedStuntName"));
+
+		// held in the air after the ramp, the character hovers until the next level
+		Push(g, () => !Get<ScenarioHandler>().PlayerHasControl, 30, "the ramp");
+		g.Run(3.0f);
+		Assert.Equal(1, Get<HighscoreHandler>().highscore.GetLevelNumber());
+		Assert.InRange(body.velocity.y, -0.5f, 0.5f);
 	}
 
 	[Fact]
