@@ -21,9 +21,8 @@ public class Achievmentmenu : MonoBehaviour
 		if(!itemsAreCreated)
 		{
 			CreateItems();
+			UpdateItemStates();
 		}
-		
-		UpdateItemStates();
 	}
 	
 	/// <summary>
