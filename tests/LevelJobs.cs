@@ -1,4 +1,5 @@
-// One test per level job of shared/JOBS.md (jobs 10-20, 23, 24), through the host's level scenes.
+// Tests of the levels, through the host's level scenes: level play, driving, terrain, pause, ambience,
+// debug overlay, resources, story flow, pick-ups, scores, the editor terrain and the out-of-field marker.
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -40,7 +41,7 @@ public class LevelJobs
 	}
 
 	[Fact]
-	public void Job11_LevelPlay()
+	public void LevelPlay()
 	{
 		using Game g = new Game();
 		Enter(g, "Story (Button)");
@@ -78,7 +79,7 @@ public class LevelJobs
 	}
 
 	[Fact]
-	public void Job13_StoryTerrainFromTheLevelFile()
+	public void StoryTerrainFromTheLevelFile()
 	{
 		using Game g = new Game();
 		Enter(g, "Story (Button)");
@@ -109,7 +110,7 @@ public class LevelJobs
 	}
 
 	[Fact]
-	public void Job14_EndlessTerrainIsRandomWithinItsSettings()
+	public void EndlessTerrainIsRandomWithinItsSettings()
 	{
 		using Game g = new Game();
 		Enter(g, "Endless (Button)");
@@ -128,7 +129,7 @@ public class LevelJobs
 	}
 
 	[Fact]
-	public void Job17_PauseContinueRestartMainmenu()
+	public void PauseContinueRestartMainmenu()
 	{
 		using Game g = new Game();
 		StoryState story = Get<StoryState>();
@@ -180,7 +181,7 @@ public class LevelJobs
 	}
 
 	[Fact]
-	public void Job19_Ambience()
+	public void Ambience()
 	{
 		using Game g = new Game();
 		Enter(g, "Endless (Button)");
@@ -207,7 +208,7 @@ public class LevelJobs
 	}
 
 	[Fact]
-	public void Job23_DebugOverlay()
+	public void DebugOverlay()
 	{
 		using Game g = new Game();
 		Enter(g, "Endless (Button)");
@@ -231,7 +232,7 @@ public class LevelJobs
 	}
 
 	[Fact]
-	public void Job24_ResourcesByName()
+	public void ResourcesByName()
 	{
 		using Game g = new Game();
 		Enter(g, "Endless (Button)");
@@ -250,7 +251,7 @@ public class LevelJobs
 	}
 
 	[Fact]
-	public void Job10_StoryFlowToTheEndscreen()
+	public void StoryFlowToTheEndscreen()
 	{
 		using Game g = new Game();
 		Get<StoryState>().scenarioStates[3].unlocked = true;
@@ -289,7 +290,7 @@ public class LevelJobs
 	}
 
 	[Fact]
-	public void Job15_PickUps()
+	public void PickUps()
 	{
 		using Game g = new Game();
 		Enter(g, "Story (Button)");
@@ -319,7 +320,7 @@ public class LevelJobs
 	}
 
 	[Fact]
-	public void Job16_LevelAndScenarioScores()
+	public void LevelAndScenarioScores()
 	{
 		using Game g = new Game();
 		Enter(g, "Story (Button)");
@@ -363,7 +364,7 @@ public class LevelJobs
 	}
 
 	[Fact]
-	public void Job20_EditorSplineTerrain()
+	public void EditorSplineTerrain()
 	{
 		using Game g = new Game();
 		g.Do("load LevelEditor");
@@ -411,7 +412,7 @@ public class LevelJobs
 	}
 
 	[Fact]
-	public void Job12_Driving()
+	public void Driving()
 	{
 		using Game g = new Game();
 		Enter(g, "Endless (Button)");
@@ -456,7 +457,7 @@ public class LevelJobs
 	}
 
 	[Fact]
-	public void Job18_OutOfFieldMarker()
+	public void OutOfFieldMarker()
 	{
 		using Game g = new Game();
 		Enter(g, "Endless (Button)");

@@ -1,4 +1,5 @@
-// One test per main menu job of shared/JOBS.md (jobs 1-9, 21, 22), through the host's "Mainmenu".
+// Tests of the main menu, through the host's "Mainmenu": navigation, level selection, options,
+// language, savegame, profile reset, achievements, leaderboard, tutorial, platform, analytics and push.
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -7,7 +8,7 @@ using static Game;
 public class MenuJobs
 {
 	[Fact]
-	public void Job01_MainmenuNavigation()
+	public void MainmenuNavigation()
 	{
 		using Game g = new Game();
 		g.Click("Play (Button)");
@@ -34,7 +35,7 @@ public class MenuJobs
 	}
 
 	[Fact]
-	public void Job02_LevelselectionShowsProgress()
+	public void LevelselectionShowsProgress()
 	{
 		using Game g = new Game();
 		StoryState story = Get<StoryState>();
@@ -66,7 +67,7 @@ public class MenuJobs
 	}
 
 	[Fact]
-	public void Job03_SoundMusicVibrationOptions()
+	public void SoundMusicVibrationOptions()
 	{
 		using Game g = new Game();
 		OpenOptions(g);
@@ -94,7 +95,7 @@ public class MenuJobs
 	}
 
 	[Fact]
-	public void Job04_LanguageChangesTextsFlagAndBackground()
+	public void LanguageChangesTextsFlagAndBackground()
 	{
 		using Game g = new Game();
 		OpenOptions(g);
@@ -113,7 +114,7 @@ public class MenuJobs
 	}
 
 	[Fact]
-	public void Job05_SavegameKeepsProgressOptionsAndAchievements()
+	public void SavegameKeepsProgressOptionsAndAchievements()
 	{
 		using Game g = new Game();
 		OpenOptions(g);
@@ -139,7 +140,7 @@ public class MenuJobs
 	}
 
 	[Fact]
-	public void Job06_ResetProfile()
+	public void ResetProfile()
 	{
 		using Game g = new Game();
 		StoryState story = Get<StoryState>();
@@ -161,7 +162,7 @@ public class MenuJobs
 	}
 
 	[Fact]
-	public void Job07_AchievementsShownOneAtATimeAndListed()
+	public void AchievementsShownOneAtATimeAndListed()
 	{
 		using Game g = new Game();
 		// the rows filled when the menu is first enabled stay filled after its Start
@@ -194,7 +195,7 @@ public class MenuJobs
 	}
 
 	[Fact]
-	public void Job08_LeaderboardListsScores()
+	public void LeaderboardListsScores()
 	{
 		using Game g = new Game();
 		GameCenterStart.Instance.ReportScore(12345);
@@ -216,7 +217,7 @@ public class MenuJobs
 	}
 
 	[Fact]
-	public void Job09_TutorialPagesAndFirstStoryStart()
+	public void TutorialPagesAndFirstStoryStart()
 	{
 		using Game g = new Game();
 		g.Click("Tutorial (Button)");
@@ -250,7 +251,7 @@ public class MenuJobs
 	}
 
 	[Fact]
-	public void Job21_PlatformSetup()
+	public void PlatformSetup()
 	{
 		using (Game pc = new Game())
 		{
@@ -269,7 +270,7 @@ public class MenuJobs
 	}
 
 	[Fact]
-	public void Job22_AnalyticsAndPush()
+	public void AnalyticsAndPush()
 	{
 		using Game g = new Game(RuntimePlatform.Android, "Nexus");
 		Assert.Equal(1, g.Count("[log] FlurryBinding.startSession(YOUR_FLURRY_API_KEY)"));

@@ -1,4 +1,4 @@
-// Rules that the level jobs rest on: gestures, fuel and times up, the pause menu's quitting, tab
+// Rules of level play: gestures, fuel and times up, the pause menu's quitting, tab
 // menus, music changes and the placement of the endless level objects.
 using System.Collections.Generic;
 using System.Linq;
