@@ -191,20 +191,19 @@ public class ScenarioHandler : MonoBehaviour {
                 // loaded separately.
                 SearchNecessaryHandlers();
 
-                // Despite the name, true means "ready to set up the level": either no StoryHandler
-                // exists or it has finished loading the scene.
-                bool isLoading = false;
+                // True when either no StoryHandler exists or it has finished loading the scene.
+                bool isReadyForLevel = false;
 
                 if (storyHandler == null)
                 {
-                    isLoading = true;
+                    isReadyForLevel = true;
                 }
                 else if (!storyHandler.IsLoading)
                 {
-                    isLoading = true;
+                    isReadyForLevel = true;
                 }
 
-                if (isLoading)
+                if (isReadyForLevel)
                 {
                     // The final true marks this as the first level of the scenario, unlike the
                     // false passed from ResetForNewLevel.
