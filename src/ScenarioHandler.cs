@@ -541,8 +541,6 @@ public class ScenarioHandler : MonoBehaviour {
 
         Vector3 oldPosition = characterController.transform.position;
         Vector3 newPosition = new Vector3(terrainHandler.generator.levelHandler.Other.flyInPosition.x, terrainHandler.generator.levelHandler.Other.flyInPosition.y, oldPosition.z);
-        // delta is computed but not used by the shown code.
-        Vector3 delta = oldPosition - newPosition;
         characterController.transform.position = newPosition;
         characterController.HoldCharacterInAir(false);
         characterController.TransferMovements();
