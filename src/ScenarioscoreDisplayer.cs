@@ -144,10 +144,10 @@ public class ScenarioscoreDisplayer : MonoBehaviour
 						   item.levelTitle.text = LocaHandler.GetText( levelNames[i] );
 					  }
 					  int allbag = Mathf.RoundToInt( highscoreHandler.highscore.GetScenarioBonusscore(  Highscore.ScenarioScoreKind.allBags ) );
-					  int allouv = Mathf.RoundToInt( highscoreHandler.highscore.GetScenarioBonusscore(  Highscore.ScenarioScoreKind.allSouvenirs ) );
+					  int allsouv = Mathf.RoundToInt( highscoreHandler.highscore.GetScenarioBonusscore(  Highscore.ScenarioScoreKind.allSouvenirs ) );
 					  
 					  GetItemText( assigner.bonusAllBagsItem      ).text = storyState.GetScoreAsDisplayed( allbag );
-					  GetItemText( assigner.bonusAllSouvenirsItem ).text = storyState.GetScoreAsDisplayed( allouv );
+					  GetItemText( assigner.bonusAllSouvenirsItem ).text = storyState.GetScoreAsDisplayed( allsouv );
 					  
 					  assigner.panelFadeInAni.Stop();
 					  assigner.panelFadeInAni.Play();
@@ -180,11 +180,11 @@ public class ScenarioscoreDisplayer : MonoBehaviour
 			          // the same frame, so the next item may be shown without its own wait.
 			          if( currentItem>=assigner.levelItems.Length )
 					  {
-					      float temp = 0;
-					      if(       currentItem == assigner.levelItems.Length)   temp = highscoreHandler.highscore.GetScenarioBonusscore( Highscore.ScenarioScoreKind.allBags );
-					      else if(  currentItem == assigner.levelItems.Length+1) temp = highscoreHandler.highscore.GetScenarioBonusscore( Highscore.ScenarioScoreKind.allSouvenirs );
+					      float bonusScore = 0;
+					      if(       currentItem == assigner.levelItems.Length)   bonusScore = highscoreHandler.highscore.GetScenarioBonusscore( Highscore.ScenarioScoreKind.allBags );
+					      else if(  currentItem == assigner.levelItems.Length+1) bonusScore = highscoreHandler.highscore.GetScenarioBonusscore( Highscore.ScenarioScoreKind.allSouvenirs );
 					  
-					      if( temp <= 0.0f )
+					      if( bonusScore <= 0.0f )
 					      {
 						       GoToNextItem();            
 						  }
@@ -229,10 +229,10 @@ public class ScenarioscoreDisplayer : MonoBehaviour
 					  // sequence changes and the code below runs on the new sequence's item 0.
 					  if( currentItem>=assigner.levelItems.Length )
 					  {
-					      int temp = 0;
-					      if(     currentItem == assigner.levelItems.Length)    temp = Mathf.RoundToInt( highscoreHandler.highscore.GetScenarioBonusscore( Highscore.ScenarioScoreKind.allBags ) );
-					      else if(currentItem == assigner.levelItems.Length+1 ) temp = Mathf.RoundToInt( highscoreHandler.highscore.GetScenarioBonusscore( Highscore.ScenarioScoreKind.allSouvenirs ) );
-					      if( temp <= 0 )
+					      int bonusScore = 0;
+					      if(     currentItem == assigner.levelItems.Length)    bonusScore = Mathf.RoundToInt( highscoreHandler.highscore.GetScenarioBonusscore( Highscore.ScenarioScoreKind.allBags ) );
+					      else if(currentItem == assigner.levelItems.Length+1 ) bonusScore = Mathf.RoundToInt( highscoreHandler.highscore.GetScenarioBonusscore( Highscore.ScenarioScoreKind.allSouvenirs ) );
+					      if( bonusScore <= 0 )
 					      {
 					          GoToNextItem();
 					      }
