@@ -137,8 +137,7 @@ public class LevelscoreDisplayer : MonoBehaviour
 					  {
 						  GameObject item = GetScoreItemByType( playQueue[i] );
 						  UILabel    text = GetScoreItemText  ( item );
-					      string     ssss = GetScoreItemText  ( playQueue[i] );
-					      text.text = ssss;
+					      text.text = GetScoreItemText  ( playQueue[i] );
 					  }					  					  
 					  assigner.panelAniHandler.Stop();
 					  assigner.panelAniHandler.Play( assigner.panelAniNames.fadeIn );					 
