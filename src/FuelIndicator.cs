@@ -30,7 +30,7 @@ public class FuelIndicator : MonoBehaviour
 	{
 		graphicSettings.colors = new PercentColor[5];
 		
-		for(int i=0; i<5; i++)
+		for(int i=0; i<graphicSettings.colors.Length; i++)
 		{
 			graphicSettings.colors[i] = new PercentColor();
 		}
