@@ -257,10 +257,8 @@ public class FuelIndicator : MonoBehaviour
 		float inverseRealPercent = (realPercent - lowerColor.onPercent) / (higherColor.onPercent - lowerColor.onPercent) - 1.0f;
 		inverseRealPercent *= -1.0f;
 		
-		Color mixedColor = Color.Lerp(higherColor.color, lowerColor.color, 
+		return Color.Lerp(higherColor.color, lowerColor.color, 
 			Mathf.SmoothStep(0.0f, 1.0f, inverseRealPercent));
-		
-		return mixedColor;
 	}
 	
 	/// <summary>
