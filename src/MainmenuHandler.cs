@@ -315,8 +315,7 @@ public class MainmenuHandler : MonoBehaviour
 		{
 			// The message box opens by name through SendMessage; if nothing handles it, nothing
 			// happens and no error is raised.
-			SendMessageOptions options = SendMessageOptions.DontRequireReceiver;
-			appoxeeManager.gameObject.SendMessage("OpenAppoxeeMsgBox", null, options);
+			appoxeeManager.gameObject.SendMessage("OpenAppoxeeMsgBox", null, SendMessageOptions.DontRequireReceiver);
 		}
 	}
 	
