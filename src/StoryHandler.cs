@@ -202,7 +202,7 @@ public class StoryHandler : MonoBehaviour {
         }
         // Relies on the finish achievements following scenario01Done in order, one per
         // scenario.
-        achievmentHandler.MarkAchievmentAsDeserved((AchievmentList.Kind)(AchievmentList.Kind.scenario01Done + currentScenarioIndex));
+        achievmentHandler.MarkAchievmentAsDeserved(AchievmentList.Kind.scenario01Done + currentScenarioIndex);
     }
 
     public void GoBackToMainmenu()
