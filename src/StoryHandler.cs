@@ -284,7 +284,7 @@ public class StoryHandler : MonoBehaviour {
     }
     
 
-    IEnumerator Unload()
+    IEnumerator LoadScenario()
     {
         yield return Application.LoadLevelAsync(GetSceneNameByScenarioIndex(currentScenarioIndex));
         OnLoadingDone();
