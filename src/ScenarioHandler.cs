@@ -191,20 +191,19 @@ public class ScenarioHandler : MonoBehaviour {
                 // loaded separately.
                 SearchNecessaryHandlers();
 
-                // Despite the name, true means "ready to set up the level": either no StoryHandler
-                // exists or it has finished loading the scene.
-                bool isLoading = false;
+                // True when either no StoryHandler exists or it has finished loading the scene.
+                bool isReadyForLevel = false;
 
                 if (storyHandler == null)
                 {
-                    isLoading = true;
+                    isReadyForLevel = true;
                 }
                 else if (!storyHandler.IsLoading)
                 {
-                    isLoading = true;
+                    isReadyForLevel = true;
                 }
 
-                if (isLoading)
+                if (isReadyForLevel)
                 {
                     // The final true marks this as the first level of the scenario, unlike the
                     // false passed from ResetForNewLevel.
@@ -542,8 +541,6 @@ public class ScenarioHandler : MonoBehaviour {
 
         Vector3 oldPosition = characterController.transform.position;
         Vector3 newPosition = new Vector3(terrainHandler.generator.levelHandler.Other.flyInPosition.x, terrainHandler.generator.levelHandler.Other.flyInPosition.y, oldPosition.z);
-        // delta is computed but not used by the shown code.
-        Vector3 delta = oldPosition - newPosition;
         characterController.transform.position = newPosition;
         characterController.HoldCharacterInAir(false);
         characterController.TransferMovements();
