@@ -189,10 +189,10 @@ public class EndlessModeTerrainBuilder : MonoBehaviour {
 	}
 
 	private GameObject CreateCoin(TotalTerrain totalTerrain, GameObject groupRootObject, 
-								  float posXInGroupGroup, float terrainPosX) {
+								  float posXInGroup, float terrainPosX) {
 		GameObject goCoin = Global.InstantiateObject(levelObjectPrefabs.coin, groupRootObject, "Coin", name);
 		goCoin.layer = LayerMask.NameToLayer(levelObjectSettings.coinSettings.layerName);
-		Vector3 posCoin = new Vector3(posXInGroupGroup, GetHillHeightOnPosition(totalTerrain, terrainPosX), 0);
+		Vector3 posCoin = new Vector3(posXInGroup, GetHillHeightOnPosition(totalTerrain, terrainPosX), 0);
 		goCoin.transform.localPosition = posCoin; 
 		
 		/// set scaleFactor
@@ -219,7 +219,7 @@ public class EndlessModeTerrainBuilder : MonoBehaviour {
 			Vector3 posSouvenir = new Vector3(posX, GetHillHeightOnPosition(totalTerrain, posX) + levelObjectSettings.souvenirSettings.yOffset, levelObjectSettings.souvenirSettings.zAxis);
 			goSouvenir.transform.localPosition = posSouvenir; 
 
-			(goSouvenir.GetComponent<SphereCollider>() as SphereCollider).isTrigger = true;
+			goSouvenir.GetComponent<SphereCollider>().isTrigger = true;
 			
 			/// set scaleFactor
 			float scaleFactor = levelObjectSettings.souvenirSettings.scaleFactor;
