@@ -308,7 +308,7 @@ public class EndlessModeTerrainBuilder : MonoBehaviour {
 				goRamp.transform.localScale = scale;
 				
 				// Feature #4097: Set kinematic and constraints for final position
-				goRamp.layer = 27;
+				goRamp.layer = CharacterController.RAMP_LAYER;
 				// A kinematic, fully frozen body keeps the ramp fixed at its final position while
 				// still taking part in physics contacts.
 				Rigidbody rb = goRamp.AddComponent<Rigidbody>();
