@@ -764,9 +764,7 @@ public class EndlessModeTerrainBuilder : MonoBehaviour {
 		// The two neighbouring surface points give the rise used for the height.
 		Vector2 distance = terrainPart.terrainInfo.surfacepoints[secondPointInterval].point - terrainPart.terrainInfo.surfacepoints[firstPointInterval].point;
 		float fraction = (((posXOnFirstPointInterval - posX) / distance.x));
-		float height = terrainPart.terrainInfo.surfacepoints[firstPointInterval].point.y - distance.y * fraction;
-		
-		return height;
+		return terrainPart.terrainInfo.surfacepoints[firstPointInterval].point.y - distance.y * fraction;
 	}
 
 	private int GetTerrainPartIndex(TotalTerrain totalTerrain, float absPosX) {
