@@ -253,7 +253,7 @@ public class EditorSplineTerrainHandler : MonoBehaviour
 	/// Approximates to position in intervall. Recursive method.
 	/// </summary>
 	/// <returns>The approximated position.</returns>
-	private Vector3 ApproximateToPosition(Vector3 prevPoint, Vector3 nextPoint, float toPosX, int isRecursionCount, bool debug)
+	private Vector3 ApproximateToPosition(Vector3 prevPoint, Vector3 nextPoint, float toPosX, int recursionCount, bool debug)
 	{				
 		// Bisects the segment, keeping the half whose x range holds toPosX. After approximateCount
 		// halvings the error is the segment length divided by 2^approximateCount, e.g. 0.5 / 65536
@@ -264,15 +264,15 @@ public class EditorSplineTerrainHandler : MonoBehaviour
 			UnityEngine.Debug.Log(middlePoint);
 		
 		//abortion criteria
-		if (isRecursionCount >= options.approximateCount) {
+		if (recursionCount >= options.approximateCount) {
 			return middlePoint;
 		}
 		else {			
 			if (toPosX >= middlePoint.x) { //around middlePoint.x
-				return ApproximateToPosition(middlePoint, nextPoint, toPosX, isRecursionCount + 1, debug);
+				return ApproximateToPosition(middlePoint, nextPoint, toPosX, recursionCount + 1, debug);
 			}
 			else {
-				return ApproximateToPosition(prevPoint, middlePoint, toPosX, isRecursionCount + 1, debug);
+				return ApproximateToPosition(prevPoint, middlePoint, toPosX, recursionCount + 1, debug);
 			}
 		}
 	}
