@@ -1473,7 +1473,7 @@ public class CharacterController : MonoBehaviour {
 		Ray ray = new Ray( transform.position, new Vector3(0,-1,0) );
 		// Only layer 10 is hit. If the ray finds nothing, hitInfo stays default and the height
 		// returned is 0.
-		int layerMask = ( 1 << 10 );
+		int layerMask = ( 1 << TerrainHandler.TERRAIN_LAYER );
 
 		RaycastHit hitInfo;
 		Physics.Raycast( ray, out hitInfo, Mathf.Infinity, layerMask );
@@ -1483,7 +1483,7 @@ public class CharacterController : MonoBehaviour {
 
 	public float GetHeightOnTerrainOrRamp() {					
 		Ray ray = new Ray( transform.position, new Vector3(0,-1,0) );
-		int layerMask = ( 1 << 10 ) |  ( 1 << RAMP_LAYER );
+		int layerMask = ( 1 << TerrainHandler.TERRAIN_LAYER ) |  ( 1 << RAMP_LAYER );
 
 		RaycastHit hitInfo;
 		Physics.Raycast( ray, out hitInfo, Mathf.Infinity, layerMask );
