@@ -1172,17 +1172,17 @@ public class CharacterController : MonoBehaviour {
 			maxTimeInAirTimer.Restart() ;
 		}
 
-		float height = maxTimeInAirTimer.GetTotalTime();
-		if (height >= maxTimeInAir)
+		float timeInAir = maxTimeInAirTimer.GetTotalTime();
+		if (timeInAir >= maxTimeInAir)
 		{
-			maxTimeInAir = height;
+			maxTimeInAir = timeInAir;
 
 			// achievement
 			if( ! achievmentHandler ) {
 				achievmentHandler = FindObjectOfType( typeof(AchievmentHandler) ) as AchievmentHandler ;
 			}
 
-			if( null != achievmentHandler && height > achievmentHandler.achievmentList.GetUniversalNumberByKind( AchievmentList.Kind.timeInAir ) ) {
+			if( null != achievmentHandler && timeInAir > achievmentHandler.achievmentList.GetUniversalNumberByKind( AchievmentList.Kind.timeInAir ) ) {
 				achievmentHandler.MarkAchievmentAsDeserved( AchievmentList.Kind.timeInAir ) ;
 			}
 		}
@@ -1231,9 +1231,9 @@ public class CharacterController : MonoBehaviour {
 		}
 		else // airborne
 		{
-			float nodeWidth = transform.position.x - applauseLastContactX;
+			float jumpWidth = transform.position.x - applauseLastContactX;
 
-			if(  nodeWidth > soundFxSettings.applauseJumpWidth && nodeWidth > applauseMaxDist ) {
+			if(  jumpWidth > soundFxSettings.applauseJumpWidth && jumpWidth > applauseMaxDist ) {
 				applauseSfxTrigger = true ;
 			}
 		}
