@@ -2159,8 +2159,8 @@ public class CharacterController : MonoBehaviour {
 		}
 
 		
-		float deltaY = terrainHandler.GetHillHeightOnPosition(characterPosition);
-		float height = deltaY + trafficJamSettings.TrafficJamHeight;
+		float hillHeight = terrainHandler.GetHillHeightOnPosition(characterPosition);
+		float height = hillHeight + trafficJamSettings.TrafficJamHeight;
 
 		if (characterPosition.y <= height)
 		{
@@ -2178,9 +2178,9 @@ public class CharacterController : MonoBehaviour {
     private void SetCharacterSpeed(float speed)
     {
         Vector3 velocity = rigidbody.velocity;
-        float x = velocity.magnitude;
+        float currentSpeed = velocity.magnitude;
 
-        float amount = speed / x;
+        float amount = speed / currentSpeed;
         Vector3 newVelocity = new Vector3(velocity.x * amount, velocity.y * amount, velocity.z * amount);
 
         if ( autoDriveMode.active && newVelocity.magnitude >= autoDriveMode.minVelocities )
