@@ -400,15 +400,15 @@ public class CharacterController : MonoBehaviour {
 		}
 
 		//fade out
-		float start2 = Time.time;
-		float duration2 = 0.4f;
-		float end2 = start2 + duration2;
+		float fadeStart = Time.time;
+		float fadeDuration = 0.4f;
+		float fadeEnd = fadeStart + fadeDuration;
 		
-		Vector3 dstScale2 = Vector3.zero;
+		Vector3 fadeDstScale = Vector3.zero;
 		
-		while( Time.time < end2 ) {
-			float t = ( Time.time - start2 ) / duration2;
-			multiplicatorLabel.transform.localScale = Vector3.Lerp( srcScale, dstScale2, t ) ;
+		while( Time.time < fadeEnd ) {
+			float t = ( Time.time - fadeStart ) / fadeDuration;
+			multiplicatorLabel.transform.localScale = Vector3.Lerp( srcScale, fadeDstScale, t ) ;
 			
 			yield return null ;
 		}
