@@ -400,15 +400,15 @@ public class CharacterController : MonoBehaviour {
 		}
 
 		//fade out
-		float start2 = Time.time;
-		float duration2 = 0.4f;
-		float end2 = start2 + duration2;
+		float fadeStart = Time.time;
+		float fadeDuration = 0.4f;
+		float fadeEnd = fadeStart + fadeDuration;
 		
-		Vector3 dstScale2 = Vector3.zero;
+		Vector3 fadeDstScale = Vector3.zero;
 		
-		while( Time.time < end2 ) {
-			float t = ( Time.time - start2 ) / duration2;
-			multiplicatorLabel.transform.localScale = Vector3.Lerp( srcScale, dstScale2, t ) ;
+		while( Time.time < fadeEnd ) {
+			float t = ( Time.time - fadeStart ) / fadeDuration;
+			multiplicatorLabel.transform.localScale = Vector3.Lerp( srcScale, fadeDstScale, t ) ;
 			
 			yield return null ;
 		}
@@ -1172,17 +1172,17 @@ public class CharacterController : MonoBehaviour {
 			maxTimeInAirTimer.Restart() ;
 		}
 
-		float height = maxTimeInAirTimer.GetTotalTime();
-		if (height >= maxTimeInAir)
+		float timeInAir = maxTimeInAirTimer.GetTotalTime();
+		if (timeInAir >= maxTimeInAir)
 		{
-			maxTimeInAir = height;
+			maxTimeInAir = timeInAir;
 
 			// achievement
 			if( ! achievmentHandler ) {
 				achievmentHandler = FindObjectOfType( typeof(AchievmentHandler) ) as AchievmentHandler ;
 			}
 
-			if( null != achievmentHandler && height > achievmentHandler.achievmentList.GetUniversalNumberByKind( AchievmentList.Kind.timeInAir ) ) {
+			if( null != achievmentHandler && timeInAir > achievmentHandler.achievmentList.GetUniversalNumberByKind( AchievmentList.Kind.timeInAir ) ) {
 				achievmentHandler.MarkAchievmentAsDeserved( AchievmentList.Kind.timeInAir ) ;
 			}
 		}
@@ -1231,9 +1231,9 @@ public class CharacterController : MonoBehaviour {
 		}
 		else // airborne
 		{
-			float nodeWidth = transform.position.x - applauseLastContactX;
+			float jumpWidth = transform.position.x - applauseLastContactX;
 
-			if(  nodeWidth > soundFxSettings.applauseJumpWidth && nodeWidth > applauseMaxDist ) {
+			if(  jumpWidth > soundFxSettings.applauseJumpWidth && jumpWidth > applauseMaxDist ) {
 				applauseSfxTrigger = true ;
 			}
 		}
@@ -1473,7 +1473,7 @@ public class CharacterController : MonoBehaviour {
 		Ray ray = new Ray( transform.position, new Vector3(0,-1,0) );
 		// Only layer 10 is hit. If the ray finds nothing, hitInfo stays default and the height
 		// returned is 0.
-		int layerMask = ( 1 << 10 );
+		int layerMask = ( 1 << TerrainHandler.TERRAIN_LAYER );
 
 		RaycastHit hitInfo;
 		Physics.Raycast( ray, out hitInfo, Mathf.Infinity, layerMask );
@@ -1483,7 +1483,7 @@ public class CharacterController : MonoBehaviour {
 
 	public float GetHeightOnTerrainOrRamp() {					
 		Ray ray = new Ray( transform.position, new Vector3(0,-1,0) );
-		int layerMask = ( 1 << 10 ) |  ( 1 << RAMP_LAYER );
+		int layerMask = ( 1 << TerrainHandler.TERRAIN_LAYER ) |  ( 1 << RAMP_LAYER );
 
 		RaycastHit hitInfo;
 		Physics.Raycast( ray, out hitInfo, Mathf.Infinity, layerMask );
@@ -2159,8 +2159,8 @@ public class CharacterController : MonoBehaviour {
 		}
 
 		
-		float deltaY = terrainHandler.GetHillHeightOnPosition(characterPosition);
-		float height = deltaY + trafficJamSettings.TrafficJamHeight;
+		float hillHeight = terrainHandler.GetHillHeightOnPosition(characterPosition);
+		float height = hillHeight + trafficJamSettings.TrafficJamHeight;
 
 		if (characterPosition.y <= height)
 		{
@@ -2178,9 +2178,9 @@ public class CharacterController : MonoBehaviour {
     private void SetCharacterSpeed(float speed)
     {
         Vector3 velocity = rigidbody.velocity;
-        float x = velocity.magnitude;
+        float currentSpeed = velocity.magnitude;
 
-        float amount = speed / x;
+        float amount = speed / currentSpeed;
         Vector3 newVelocity = new Vector3(velocity.x * amount, velocity.y * amount, velocity.z * amount);
 
         if ( autoDriveMode.active && newVelocity.magnitude >= autoDriveMode.minVelocities )

@@ -189,10 +189,10 @@ public class EndlessModeTerrainBuilder : MonoBehaviour {
 	}
 
 	private GameObject CreateCoin(TotalTerrain totalTerrain, GameObject groupRootObject, 
-								  float posXInGroupGroup, float terrainPosX) {
+								  float posXInGroup, float terrainPosX) {
 		GameObject goCoin = Global.InstantiateObject(levelObjectPrefabs.coin, groupRootObject, "Coin", name);
 		goCoin.layer = LayerMask.NameToLayer(levelObjectSettings.coinSettings.layerName);
-		Vector3 posCoin = new Vector3(posXInGroupGroup, GetHillHeightOnPosition(totalTerrain, terrainPosX), 0);
+		Vector3 posCoin = new Vector3(posXInGroup, GetHillHeightOnPosition(totalTerrain, terrainPosX), 0);
 		goCoin.transform.localPosition = posCoin; 
 		
 		/// set scaleFactor
@@ -219,7 +219,7 @@ public class EndlessModeTerrainBuilder : MonoBehaviour {
 			Vector3 posSouvenir = new Vector3(posX, GetHillHeightOnPosition(totalTerrain, posX) + levelObjectSettings.souvenirSettings.yOffset, levelObjectSettings.souvenirSettings.zAxis);
 			goSouvenir.transform.localPosition = posSouvenir; 
 
-			(goSouvenir.GetComponent<SphereCollider>() as SphereCollider).isTrigger = true;
+			goSouvenir.GetComponent<SphereCollider>().isTrigger = true;
 			
 			/// set scaleFactor
 			float scaleFactor = levelObjectSettings.souvenirSettings.scaleFactor;
@@ -308,7 +308,7 @@ public class EndlessModeTerrainBuilder : MonoBehaviour {
 				goRamp.transform.localScale = scale;
 				
 				// Feature #4097: Set kinematic and constraints for final position
-				goRamp.layer = 27;
+				goRamp.layer = CharacterController.RAMP_LAYER;
 				// A kinematic, fully frozen body keeps the ramp fixed at its final position while
 				// still taking part in physics contacts.
 				Rigidbody rb = goRamp.AddComponent<Rigidbody>();
@@ -764,9 +764,7 @@ public class EndlessModeTerrainBuilder : MonoBehaviour {
 		// The two neighbouring surface points give the rise used for the height.
 		Vector2 distance = terrainPart.terrainInfo.surfacepoints[secondPointInterval].point - terrainPart.terrainInfo.surfacepoints[firstPointInterval].point;
 		float fraction = (((posXOnFirstPointInterval - posX) / distance.x));
-		float height = terrainPart.terrainInfo.surfacepoints[firstPointInterval].point.y - distance.y * fraction;
-		
-		return height;
+		return terrainPart.terrainInfo.surfacepoints[firstPointInterval].point.y - distance.y * fraction;
 	}
 
 	private int GetTerrainPartIndex(TotalTerrain totalTerrain, float absPosX) {
