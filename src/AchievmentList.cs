@@ -59,7 +59,7 @@ public class AchievmentList : MonoBehaviour {
 		achievments = new Item[achKinds.Length];
 		for (int iA = 0; iA < achKinds.Length; iA++) {
 			achievments[iA] = new Item();
-			((Item)achievments[iA]).kind = (Kind) achKinds.GetValue(iA);
+			achievments[iA].kind = (Kind) achKinds.GetValue(iA);
 		}
 	}
 	

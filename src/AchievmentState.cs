@@ -38,7 +38,7 @@ public class AchievmentState : MonoBehaviour {
 		achievments = new Item[achKinds.Length];
 		for (int iA = 0; iA < achKinds.Length; iA++) {
 			achievments[iA] = new Item();
-			((Item)achievments[iA]).kind = (AchievmentList.Kind) achKinds.GetValue(iA);
+			achievments[iA].kind = (AchievmentList.Kind) achKinds.GetValue(iA);
 		}
 	}
 	
