@@ -67,7 +67,7 @@ public class SouvenirHandler : MonoBehaviour
 		AchievmentHandler achievmentHandler = FindObjectOfType(typeof(AchievmentHandler)) as AchievmentHandler;
 		if(achievmentHandler != null)
 		{
-			achievmentHandler.MarkAchievmentAsDeserved((AchievmentList.Kind)(AchievmentList.Kind.collectAllSouvenirsInScenario01 + scenarioIndex));
+			achievmentHandler.MarkAchievmentAsDeserved(AchievmentList.Kind.collectAllSouvenirsInScenario01 + scenarioIndex);
 		}
 	}
 }
