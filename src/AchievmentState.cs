@@ -49,8 +49,8 @@ public class AchievmentState : MonoBehaviour {
     public void Awake()
     {
 		for (int iA = 0; iA < achievmentList.achievments.Length; iA++) {
-			AchievmentList.Item cachevment = achievmentList.achievments[iA];
-			achLookup.Add(cachevment.kind, iA);
+			AchievmentList.Item listItem = achievmentList.achievments[iA];
+			achLookup.Add(listItem.kind, iA);
 		}
 	}
 
@@ -88,10 +88,10 @@ public class AchievmentState : MonoBehaviour {
 			return false;
 		}
 		
-        int universalIndex = achievmentList.GetUniversalNumberByKind(kind);
+        int universalNumber = achievmentList.GetUniversalNumberByKind(kind);
         achievments[itemIndex].collectCount += relCount;
 		
-        if (achievments[itemIndex].collectCount >= universalIndex)
+        if (achievments[itemIndex].collectCount >= universalNumber)
         {
             MarkAchievmentAsDone(itemIndex);
 			return true;
@@ -103,8 +103,8 @@ public class AchievmentState : MonoBehaviour {
     /// Clamps the count to the goal so overshoot is not stored, and stamps the local unlock time.
     /// </summary>
     private void MarkAchievmentAsDone(int itemIndex) {
-        int universalIndex = achievmentList.GetUniversalNumberByKind(achievments[itemIndex].kind);
-        achievments[itemIndex].collectCount = universalIndex;
+        int universalNumber = achievmentList.GetUniversalNumberByKind(achievments[itemIndex].kind);
+        achievments[itemIndex].collectCount = universalNumber;
         achievments[itemIndex].date = DateTime.Now;
         achievments[itemIndex].done = true;
 	}
