@@ -73,14 +73,14 @@ public class AmbientFader : MonoBehaviour
     //
     void TransferFadings()
     {
-        Color c1, c2, c3, c4;
+        Color fogColor, bgTexColor, lightColor, ambientColor;
 
         if (currentFade >= 1f)
         {
-            c1 = levelFogColors[currentLevel];
-            c2 = levelBgTexColors[currentLevel];
-            c3 = lightColors[currentLevel];
-            c4 = ambientColors[currentLevel];
+            fogColor = levelFogColors[currentLevel];
+            bgTexColor = levelBgTexColors[currentLevel];
+            lightColor = lightColors[currentLevel];
+            ambientColor = ambientColors[currentLevel];
         }
         else
         {
@@ -88,17 +88,17 @@ public class AmbientFader : MonoBehaviour
             // stays 0.5.
             float ct = Mathf.SmoothStep(0f, 1f, currentFade);
 
-            c1 = Color.Lerp(levelFogColors[prevLevel], levelFogColors[currentLevel], ct);
-            c2 = Color.Lerp(levelBgTexColors[prevLevel], levelBgTexColors[currentLevel], ct);
-            c3 = Color.Lerp(lightColors[prevLevel], lightColors[currentLevel], ct);
-            c4 = Color.Lerp(ambientColors[prevLevel], ambientColors[currentLevel], ct);
+            fogColor = Color.Lerp(levelFogColors[prevLevel], levelFogColors[currentLevel], ct);
+            bgTexColor = Color.Lerp(levelBgTexColors[prevLevel], levelBgTexColors[currentLevel], ct);
+            lightColor = Color.Lerp(lightColors[prevLevel], lightColors[currentLevel], ct);
+            ambientColor = Color.Lerp(ambientColors[prevLevel], ambientColors[currentLevel], ct);
         }
 
-		RenderSettings.fogColor = c1;
-		RenderSettings.ambientLight = c4;
+		RenderSettings.fogColor = fogColor;
+		RenderSettings.ambientLight = ambientColor;
 		// The background takes the fog colour so distant geometry merges into it.
-		camera3D.backgroundColor = c1;
-        lightObject.color = c3;
-        bgTexObject.renderer.material.color = c2;
+		camera3D.backgroundColor = fogColor;
+        lightObject.color = lightColor;
+        bgTexObject.renderer.material.color = bgTexColor;
 	}
 }
