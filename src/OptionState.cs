@@ -43,12 +43,12 @@ public class OptionState : MonoBehaviour
 		LocaHandler.SetLanguage(this.options.language, true);
 
 		// The flag icon is updated only when both objects exist in the scene.
-		LanguageFlagAssigner flag = FindObjectOfType(typeof(LanguageFlagAssigner)) as LanguageFlagAssigner;
+		LanguageFlagAssigner flagAssigner = FindObjectOfType(typeof(LanguageFlagAssigner)) as LanguageFlagAssigner;
 
 		MainmenuHandler mmh = FindObjectOfType(typeof(MainmenuHandler)) as MainmenuHandler;
-		if(flag != null && mmh != null)
+		if(flagAssigner != null && mmh != null)
 		{
-			mmh.languageMenuButtonIcon.spriteName = flag.GetSpriteNameByLanguage(this.options.language);
+			mmh.languageMenuButtonIcon.spriteName = flagAssigner.GetSpriteNameByLanguage(this.options.language);
 		}
 
 		Texture2D tex;
