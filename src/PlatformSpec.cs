@@ -90,9 +90,9 @@ public class PlatformSpec : MonoBehaviour {
 		
 		Debug.Log("Found " + iPhoneOnlyButtons.Length + " objects tagged with iPhoneOnly");
 
-		foreach(GameObject obj in iPhoneOnlyButtons)
+		foreach(GameObject iPhoneOnlyButton in iPhoneOnlyButtons)
 		{
-			Destroy(obj); 
+			Destroy(iPhoneOnlyButton); 
 		}
 		
 		// wenn wir kein handy oder handheld geraet starten, also einen mobile game profil
