@@ -27,8 +27,8 @@ public class LeaderboardMenu : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Retries the build every frame after a close until a build completes; a build completes even
-	/// when the score list is null.
+	/// Retries the build every frame while the leaderboard is open until a build completes; none
+	/// completes while the score list is null.
 	/// </summary>
 	public void Update ()
 	{
