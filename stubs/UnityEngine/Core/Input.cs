@@ -64,7 +64,7 @@ namespace UnityEngine
 		internal static void EndFrame()
 		{
 			down.Clear();
-			for (int i = 0; i < 3; i++) mouseDown[i] = false;
+			for (int i = 0; i < mouseDown.Length; i++) mouseDown[i] = false;
 			currentTouches = new Touch[0];
 		}
 
@@ -72,7 +72,7 @@ namespace UnityEngine
 		{
 			EndFrame();
 			held.Clear();
-			for (int i = 0; i < 3; i++) mouseHeld[i] = false;
+			for (int i = 0; i < mouseHeld.Length; i++) mouseHeld[i] = false;
 			mousePosition = Vector3.zero;
 		}
 	}
