@@ -33,7 +33,7 @@ public static partial class Scenes
 		// level selection: one item per scenario with its lock state, souvenirs and score
 		GameObject levelselection = Obj(anchor, "Levelselection (Panel)");
 		LevelselectionItem[] items = new LevelselectionItem[4];
-		for(int i = 0; i < 4; i++)
+		for(int i = 0; i < items.Length; i++)
 		{
 			GameObject itemObject = Obj(levelselection, "Scenario" + (i + 1) + " (Item)");
 			GameObject scenarioButton = Button(itemObject, "Scenario" + (i + 1) + " (Button)", "TID_scenario" + (i + 1), menu, "OnScenario" + (i + 1) + "ButtonClick");
@@ -42,7 +42,7 @@ public static partial class Scenes
 			lockState.unlockedObject = Sprite(state, "Unlocked (Sprite)", "scenario" + (i + 1)).gameObject;
 			lockState.lockedObject = Sprite(state, "Locked (Sprite)", "scenario_locked").gameObject;
 			LevelselectionSouvenir[] souvenirs = new LevelselectionSouvenir[3];
-			for(int j = 0; j < 3; j++)
+			for(int j = 0; j < souvenirs.Length; j++)
 			{
 				souvenirs[j] = Add<LevelselectionSouvenir>(itemObject, "Souvenir" + (j + 1));
 				souvenirs[j].collectedObject = Sprite(souvenirs[j].gameObject, "Collected (Sprite)", "souvenir" + (i + 1) + "_" + (j + 1)).gameObject;
@@ -72,7 +72,7 @@ public static partial class Scenes
 		tutorialmenu.mainmenuHandler = handler;
 		tutorialmenu.screens = new GameObject[5];
 		string[] tutorialPages = { "TID_tutorial_drive", "TID_tutorial_push", "TID_tutorial_jump", "TID_tutorial_stunts", "TID_tutorial_fuel" };
-		for(int i = 0; i < 5; i++)
+		for(int i = 0; i < tutorialmenu.screens.Length; i++)
 		{
 			tutorialmenu.screens[i] = Sprite(pages, "Page" + (i + 1), "tutorial" + (i + 1)).gameObject;
 			Label(tutorialmenu.screens[i], "Text (Label)", tutorialPages[i]);
