@@ -181,24 +181,24 @@ namespace UnityEngine
 		internal override bool Raycast(Vector3 o, Vector3 dir, float maxDistance, out float distance)
 		{
 			Matrix4x4 inv = transform.localToWorldMatrix.inverse;
-			Vector3 lo3 = inv.MultiplyPoint3x4(o);
-			Vector3 ld = inv.MultiplyVector(dir);
+			Vector3 localOrigin = inv.MultiplyPoint3x4(o);
+			Vector3 localDir = inv.MultiplyVector(dir);
 			Vector3 bmin = center - size * 0.5f, bmax = center + size * 0.5f;
 			float tmin = 0f, tmax = maxDistance;
 			int axis = -1;
 			distance = 0f;
 			for (int k = 0; k < 3; k++)
 			{
-				if (Math.Abs(ld[k]) < 1e-12f)
+				if (Math.Abs(localDir[k]) < 1e-12f)
 				{
-					if (lo3[k] < bmin[k] || lo3[k] > bmax[k])
+					if (localOrigin[k] < bmin[k] || localOrigin[k] > bmax[k])
 					{
 						return false;
 					}
 					continue;
 				}
-				float t1 = (bmin[k] - lo3[k]) / ld[k];
-				float t2 = (bmax[k] - lo3[k]) / ld[k];
+				float t1 = (bmin[k] - localOrigin[k]) / localDir[k];
+				float t2 = (bmax[k] - localOrigin[k]) / localDir[k];
 				if (t1 > t2)
 				{
 					float t = t1; t1 = t2; t2 = t;
