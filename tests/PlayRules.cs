@@ -54,13 +54,13 @@ public class ScenarioRules
 	public void EmptyFuelEndsInTheTimesUpMenu()
 	{
 		using Game g = new Game(debug: true);
-		LevelJobs.Enter(g, "Story (Button)");
+		LevelTests.Enter(g, "Story (Button)");
 		FuelIndicator fuel = Get<FuelIndicator>();
 		g.Run(3.5f);
 		g.Do("key O");
 		g.Do("key I");
 		Assert.Equal(1.0f, fuel.GetCurrentPercent());
-		LevelJobs.Push(g, () => fuel.GetCurrentPercent() < 1, 5, "counting");
+		LevelTests.Push(g, () => fuel.GetCurrentPercent() < 1, 5, "counting");
 		g.Do("key O");
 		Assert.Equal(1.0f, fuel.GetCurrentPercent());
 		for(int i = 0; i < 9; i++)
@@ -93,8 +93,8 @@ public class ScenarioRules
 	public void EndlessLevelsNeitherCountFuelNorTimeOut()
 	{
 		using Game g = new Game(debug: true);
-		LevelJobs.Enter(g, "Endless (Button)");
-		LevelJobs.Push(g, () => Find("Character (Main)").transform.position.x > 20, 10, "driving");
+		LevelTests.Enter(g, "Endless (Button)");
+		LevelTests.Push(g, () => Find("Character (Main)").transform.position.x > 20, 10, "driving");
 		for(int i = 0; i < 10; i++)
 		{
 			g.Do("key I");
@@ -109,7 +109,7 @@ public class ScenarioRules
 	public void QuittingThePauseMenuIgnoresFurtherButtons()
 	{
 		using Game g = new Game();
-		LevelJobs.Enter(g, "Endless (Button)");
+		LevelTests.Enter(g, "Endless (Button)");
 		g.Run(1.0f);
 		g.Click("Pause (Button)");
 		g.Run(0.5f);
@@ -283,7 +283,7 @@ public class EndlessBuilderRules
 	public void GroupsNeverOverlap()
 	{
 		using Game g = new Game();
-		LevelJobs.Enter(g, "Endless (Button)");
+		LevelTests.Enter(g, "Endless (Button)");
 		TerrainHandler terrain = Get<TerrainHandler>();
 		for(int level = 0; level < 6; level++)
 		{
@@ -304,9 +304,9 @@ public class CharacterRules
 	public void StuntsOfOneFlightMultiplyEachOther()
 	{
 		using Game g = new Game();
-		LevelJobs.Enter(g, "Endless (Button)");
+		LevelTests.Enter(g, "Endless (Button)");
 		Transform character = Find("Character (Main)").transform;
-		LevelJobs.Push(g, () => character.position.x > 160, 20, "the crest");
+		LevelTests.Push(g, () => character.position.x > 160, 20, "the crest");
 		g.Host.Swipe(new Vector2(500, 100), new Vector2(500, 500));
 		g.RunUntil(() => g.Count("[log] ShowCompletedStuntName") == 1, 3, "the spread eagle");
 		g.Host.Swipe(new Vector2(300, 300), new Vector2(700, 300));
@@ -329,8 +329,8 @@ public class CharacterRules
 	public void HardLandingsCostABag()
 	{
 		using Game g = new Game(debug: true);
-		LevelJobs.Enter(g, "Endless (Button)");
-		LevelJobs.Push(g, () => g.Count("[sound] sfx_LevelStart") == 1, 6, "the start");
+		LevelTests.Enter(g, "Endless (Button)");
+		LevelTests.Push(g, () => g.Count("[sound] sfx_LevelStart") == 1, 6, "the start");
 		// the debug keys lift the character high up, then throw it down onto the flat first part
 		Engine.KeyDown(KeyCode.UpArrow);
 		g.Run(11.0f);
@@ -355,14 +355,14 @@ public class CharacterRules
 	public void TrafficJamsBrakeTheCar()
 	{
 		using Game g = new Game();
-		LevelJobs.Enter(g, "Endless (Button)");
+		LevelTests.Enter(g, "Endless (Button)");
 		CharacterController character = Get<CharacterController>();
-		LevelJobs.Push(g, () => character.HasTouchedTrafficJam, 30, "a traffic jam");
+		LevelTests.Push(g, () => character.HasTouchedTrafficJam, 30, "a traffic jam");
 		Assert.Equal(1, g.Count("[sound] sfx_JamBrake"));
 		float speed = character.rigidbody.velocity.magnitude;
 		g.Step();
 		Assert.True(character.rigidbody.velocity.magnitude < speed);
 		// braked below the fade speed in the next jam, the model sways between the cars
-		LevelJobs.Push(g, () => Find("Character (Receiver)").transform.forward.x > 0.2f, 30, "the sway");
+		LevelTests.Push(g, () => Find("Character (Receiver)").transform.forward.x > 0.2f, 30, "the sway");
 	}
 }

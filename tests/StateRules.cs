@@ -187,7 +187,7 @@ public class PlatformRules
 	public void PostEffectsRunOnlyOffMobiles(RuntimePlatform platform, bool enabled)
 	{
 		using Game g = new Game(platform, "Device");
-		LevelJobs.Enter(g, "Endless (Button)");
+		LevelTests.Enter(g, "Endless (Button)");
 		Assert.Equal(enabled, Get<PostEffectsBase>().enabled);
 	}
 }

@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 using static Game;
 
-public class MenuJobs
+public class MenuTests
 {
 	[Fact]
 	public void MainmenuNavigation()

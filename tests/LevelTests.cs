@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 using static Game;
 
-public class LevelJobs
+public class LevelTests
 {
 	/// <summary>
 	/// Play, then the given mode button; a scenario with a score skips the tutorial. Returns when
