@@ -1686,12 +1686,12 @@ public class CharacterController : MonoBehaviour {
 			// touch or a held left mouse button counts.
 			int downPress = GesturesManager.Instance.GetIndexForGestureTypes( GestureType.Press ) ;
 			
-			downForceButtonClicked = downPress != -1 ? true : false ;
+			downForceButtonClicked = downPress != GesturesManager.INVALID ;
 
-			if( downPress == -1 ) {
+			if( downPress == GesturesManager.INVALID ) {
 				int dragIndex = GesturesManager.Instance.GetIndexForGestureTypes( GestureType.Drag ) ;
 
-				if( dragIndex != -1 ) {
+				if( dragIndex != GesturesManager.INVALID ) {
 					if( GesturesManager.Instance.GetMajorDirection( dragIndex ) == GestureMajorDirection.Down ) {
 						downForceButtonClicked = true ;
 					}
@@ -1715,7 +1715,7 @@ public class CharacterController : MonoBehaviour {
 			// check for gestures for setting stunt trigger idle->stunt
 			int gestureIndex = GesturesManager.Instance.GetIndexForGestureTypes( GestureType.Swipe | GestureType.DragEnded );
 
-			if( gestureIndex != -1 ) {
+			if( gestureIndex != GesturesManager.INVALID ) {
 				Vector2 stuntGestureDir = GesturesManager.Instance.GetDirection( gestureIndex ) ;
 				Vector2 stuntGestureDirN = stuntGestureDir.normalized ;
 
@@ -1995,7 +1995,7 @@ public class CharacterController : MonoBehaviour {
 		if( JUMP_ACTIVATION_STATES.Contains( stateInfo.nameHash ) && distColTerrain < jumpSettings.jumpGroundEpsilon ) {
 			int slideUpIndex = GesturesManager.Instance.GetIndexForGestureTypes( GestureType.Swipe | GestureType.Drag | GestureType.DragEnded ) ;
 
-			if( slideUpIndex != -1 ) {
+			if( slideUpIndex != GesturesManager.INVALID ) {
 
 				if( GesturesManager.Instance.GetMajorDirection( slideUpIndex ) == GestureMajorDirection.Up && Time.time - jumpSettings.jumpTimeout > lastJumpTime ) {
 					doJump = true ;
