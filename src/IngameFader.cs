@@ -90,7 +90,7 @@ public class IngameFader : MonoBehaviour
 		
 		// Dividing by timeScale keeps the fade duration in real seconds while the game is slowed;
 		// at timeScale 0 no game time passes, so the fade steps to its end at once.
-		currentFading += Time.timeScale > 0f ? fadeSpeed * Time.deltaTime * (float)alphaFadeDirection * (1f / Time.timeScale) : (float)alphaFadeDirection;
+		currentFading += Time.timeScale > 0f ? fadeSpeed * Time.deltaTime * alphaFadeDirection * (1f / Time.timeScale) : alphaFadeDirection;
 		
 		if (currentFading > 1.0)
             currentFading = 1.0f;
